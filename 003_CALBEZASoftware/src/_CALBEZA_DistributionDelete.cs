@@ -1,0 +1,10 @@
+using _CALBEZA;
+using System;
+
+namespace _CALBEZA_Software
+{
+    public class _CALBEZA_DistributionDelete
+    {
+		public const string Version = "1.0.0.0";
+	}
+}

@@ -1,0 +1,27 @@
+using _CALBEZA;
+using System;
+
+namespace _CALBEZA_Software
+{
+    public class _CALBEZA_DistributionDropbox
+    {
+		public const string Version = "1.0.0.0";
+		public string AccessToken { get { return _AccessToken; } set { _AccessToken = value; } }
+		public string AccountName { get { return _AccountName; } set { _AccountName = value; } }
+		private _CALBEZA _CALBEZA = new _CALBEZA();
+		private string _AccessToken = "";
+		private string _AccountName = "";
+
+		public string DestinationFolder() { return _CALBEZA.DoSubstitutions(_DestinationFolder); }
+		public string DestinationFolderUnsubstituted { get { return _DestinationFolder; } set { _DestinationFolder = value; } }
+		private string _DestinationFolder = "";
+		public string FilenameMask { get { return _FilenameMask; } set { _FilenameMask = value; } }
+		private string _FilenameMask = "<fn><fe>";
+
+		// Zip Options
+		public bool Zipped { get; set; } = false;
+		public string ZipPassword { get; set; } = "";
+		public int ZipEncryption { get; set; } = 1;
+
+	}
+}
