@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 
 namespace _CALBEZA_Software
 {

@@ -11,7 +11,7 @@ namespace _CALBEZA_Software
         /// new one gets defaults.
         /// </summary>
         public Boolean Editing;
-        public UserRecord User;
+        public _calbezaUser User;
         public _jalmeVexSetup SetupInfo;
         public int Id;
 
@@ -24,13 +24,13 @@ namespace _CALBEZA_Software
         {
             if (User == null)
             {
-                User = new UserRecord();
+                User = new _calbezaUser();
             }
             if (Editing)
             {
                 _CALBEZA_System System = new _CALBEZA_System(0);
                 // On failure the form still opens and shows whatever User holds.
-                if (System.GetUser(Id, ref User) != _CALBEZAStatus.Ok)
+                if (System.GetUser(Id, ref User) != _CALBEZA.Result.OK)
                 {
                     MessageBox.Show("Error getting record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
@@ -182,7 +182,7 @@ namespace _CALBEZA_Software
             }
             if (Editing)
             {
-                if (System.UpdateUser(User) != _CALBEZAStatus.Ok)
+                if (System.UpdateUser(User) != _CALBEZA.Result.OK)
                 {
                     MessageBox.Show("Error updating record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     // Returning keeps the dialog open with the entries intact for another try.
@@ -191,7 +191,7 @@ namespace _CALBEZA_Software
             }
             else
             {
-                if (System.InsertUser(User) != _CALBEZAStatus.Ok)
+                if (System.InsertUser(User) != _CALBEZA.Result.OK)
                 {
                     MessageBox.Show("Error inserting record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;

@@ -226,7 +226,7 @@ namespace _CALBEZA_Software
         /// Fills placeholders in a path template. Tags are matched literally and case-sensitively,
         /// so &lt;HHmmss&gt; and &lt;hhmmss&gt; are different tags.
         /// </summary>
-        public string DoSubstitutions(string oldStr, string filename)
+        public string DoSubstitutions(string oldStr, string filename = "")
         {
             string newStr = oldStr;
 

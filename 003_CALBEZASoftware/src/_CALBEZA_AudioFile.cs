@@ -1,4 +1,3 @@
-using NAudio.Lame;
 using NAudio.Wave;
 using NAudio.CoreAudioApi;
 using NAudio.FileFormats.Mp3;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 
 namespace _CALBEZA_Software {
     public class _CALBEZA_CafFile {

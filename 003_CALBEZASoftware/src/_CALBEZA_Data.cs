@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 
 namespace _CALBEZA_Software {
     public class _CALBEZA_User {

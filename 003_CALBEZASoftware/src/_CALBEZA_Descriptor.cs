@@ -3,9 +3,8 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Xml;
 using System.Globalization;
-using _CALBEZA_MetadataEditor;
 using System.Collections.Generic;
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 
 namespace _CALBEZA_Software
 {

@@ -1,6 +1,5 @@
 using System;
-using SetupConfiguration;
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 
 namespace _CALBEZA_Software
 {

@@ -1,4 +1,4 @@
-using _CALBEZA;
+using static _CALBEZA_Software._CALBEZA;
 using System;
 
 namespace _CALBEZA_Software

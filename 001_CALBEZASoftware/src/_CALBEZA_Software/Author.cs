@@ -167,6 +167,7 @@ namespace _CALBEZA_Software
 				  INITIALIZING     = 0,
 				  WAITING_FOR_CALL = 1,
 				  CALL_ACTIVE      = 2,
+				  CALL_ANSWERED    = 3,
 				}
 				public int      Port = 0;
 				public int      Status;

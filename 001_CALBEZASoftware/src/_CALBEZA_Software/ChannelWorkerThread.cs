@@ -823,6 +823,7 @@ namespace _CALBEZA_Software
         private void RaiseAStatusChangeEvent(ChannelArgs.Statuses status, string statusStr, string authorId)
         {
             ChannelArgs chanArgs = new ChannelArgs();
+            chanArgs.Port = Port;
             chanArgs.Event = "Status Change";
             chanArgs.CallerId = authorId;
             chanArgs.Status = (int)status;

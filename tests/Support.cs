@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs all window work on one STA thread, answers modal dialogs, and owns the shared
+    /// database under Mono's CommonApplicationData.
+    /// </summary>
+    public static class Ui
+    {
+        private static readonly BlockingCollection<Action> _Work = new BlockingCollection<Action>();
+
+        static Ui()
+        {
+            Thread thread = new Thread(() => { foreach (Action action in _Work.GetConsumingEnumerable()) action(); });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static T Run<T>(Func<T> func)
+        {
+            T result = default(T);
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                _Work.Add(() =>
+                {
+                    try { result = func(); }
+                    catch (Exception ex) { error = ExceptionDispatchInfo.Capture(ex); }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                error.Throw();
+            return result;
+        }
+
+        public static void Run(Action action)
+        {
+            Run<object>(() => { action(); return null; });
+        }
+
+        /// <summary>
+        /// The next time a form of type T (matched by name, for Mono's own message box) opens on
+        /// the window thread, answer it with the given action.
+        /// </summary>
+        public static void Answer(string typeName, Action<Form> answer)
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typeName && f.Visible);
+                if (form == null)
+                    return;
+                Application.Idle -= idle;
+                answer(form);
+            };
+            Application.Idle += idle;
+        }
+
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// Clicks the button whose text (without its mnemonic) is the one given.
+        /// </summary>
+        public static void Click(Control root, string text)
+        {
+            All(root).OfType<Button>().First(b => b.Text.Replace("&", "") == text).PerformClick();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
+        }
+    }
+
+    public static class Db
+    {
+        public static readonly string Folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/CALBEZA Software";
+        public static readonly string Pathname = Folder + "/CALBEZA.db";
+        public static readonly string Ini = Folder + "/CALBEZA.ini";
+
+        /// <summary>
+        /// A new, empty database made from the schema that ships with the System Manager.
+        /// </summary>
+        public static void Create()
+        {
+            Directory.CreateDirectory(Folder);
+            File.Delete(Ini);
+            File.Delete(Pathname);
+            Execute(File.ReadAllText(Path.Combine(Repo, "003_CALBEZASoftware/CALBEZA.sql")));
+        }
+
+        public static object Execute(string sql)
+        {
+            using (var conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + Pathname + ";Version=3;"))
+            {
+                conn.Open();
+                using (var cmd = new System.Data.SQLite.SQLiteCommand(sql, conn))
+                    return cmd.ExecuteScalar();
+            }
+        }
+
+        public static string Repo
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
+                    dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+                return dir;
+            }
+        }
+    }
+}
