@@ -69,6 +69,14 @@ namespace Tests
             Application.Idle += idle;
         }
 
+        /// <summary>
+        /// The text of Mono's message box, which it draws rather than holding in a control.
+        /// </summary>
+        public static string MessageText(Form box)
+        {
+            return (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+        }
+
         public static T Find<T>(Control root, string name) where T : Control
         {
             return (T)root.Controls.Find(name, true).Single();
@@ -129,6 +137,51 @@ namespace Tests
                     dir = Path.GetDirectoryName(dir.TrimEnd('/'));
                 return dir;
             }
+        }
+    }
+}
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs the System Manager and licence server stand-in in this process, on the client's
+    /// default ports, unless one already answers there.
+    /// </summary>
+    public static class Stub
+    {
+        static Stub()
+        {
+            System.Threading.Thread thread = new System.Threading.Thread(() => SystemServer.Server.Main(new string[0]));
+            thread.IsBackground = true;
+            thread.Start();
+            System.Threading.Thread.Sleep(500);
+        }
+
+        public static _CALBEZA_Software._CALBEZA_System Client()
+        {
+            return new _CALBEZA_Software._CALBEZA_System(0);
+        }
+
+        public static _CALBEZA_Software._calbezaUser NewUser(string userId, string pin = "1234")
+        {
+            _CALBEZA_Software._calbezaUser user = new _CALBEZA_Software._calbezaUser();
+            user.Username = "user" + userId;
+            user.UserId = userId;
+            user.Pin = pin;
+            user.LastName = "Doe";
+            user.FirstName = "Jane";
+            return user;
+        }
+
+        /// <summary>
+        /// Inserts the user and returns the id the server gave it.
+        /// </summary>
+        public static int Insert(_CALBEZA_Software._calbezaUser user)
+        {
+            var users = new System.Collections.Generic.List<_CALBEZA_Software._calbezaUser>();
+            Client().InsertUser(user);
+            Client().GetUsers("", "", ref users);
+            return users.Last(u => u.UserId == user.UserId).Id;
         }
     }
 }

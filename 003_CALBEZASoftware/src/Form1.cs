@@ -89,11 +89,17 @@ namespace _CALBEZA_Software
         private void InitializeComponent()
         {
             this.listViewUsers = new ListView();
+            this.listViewUsers.Name = "listViewUsers";
             this.panelButtons = new FlowLayoutPanel();
+            this.panelButtons.Name = "panelButtons";
             this.buttonNew = new Button();
+            this.buttonNew.Name = "buttonNew";
             this.buttonEdit = new Button();
+            this.buttonEdit.Name = "buttonEdit";
             this.buttonDelete = new Button();
+            this.buttonDelete.Name = "buttonDelete";
             this.labelStatus = new Label();
+            this.labelStatus.Name = "labelStatus";
             this.listViewUsers.Dock = DockStyle.Fill;
             this.listViewUsers.View = View.Details;
             this.listViewUsers.FullRowSelect = true;

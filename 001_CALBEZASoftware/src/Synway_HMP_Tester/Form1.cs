@@ -95,10 +95,13 @@ namespace Synway_HMP_Tester
         private void InitializeComponent()
         {
             this.menuStrip1 = new MenuStrip();
+            this.menuStrip1.Name = "menuStrip1";
             this.licenseToolStripMenuItem = new ToolStripMenuItem("License");
             this.aboutToolStripMenuItem = new ToolStripMenuItem("About");
             this.listViewPorts = new ListView();
+            this.listViewPorts.Name = "listViewPorts";
             this.labelStatus = new Label();
+            this.labelStatus.Name = "labelStatus";
             this.timerRefresh = new Timer();
             this.licenseToolStripMenuItem.Click += new EventHandler(this.licenseToolStripMenuItem_Click);
             this.aboutToolStripMenuItem.Click += new EventHandler(this.aboutToolStripMenuItem_Click);
