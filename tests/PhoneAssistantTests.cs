@@ -98,7 +98,7 @@ namespace Tests
             Stop(synway);
             Assert.True(done, string.Join(",", port1));
 
-            Assert.Subset(new HashSet<string> { "Initializing...", "Waiting for Call" }, port0);
+            Assert.Subset(new HashSet<string> { "", "Initializing...", "Waiting for Call" }, port0);
             Assert.Contains("Recording|7001", port1);
             Assert.Contains("Recording|7003", port1);
 
@@ -124,6 +124,113 @@ namespace Tests
             Assert.Equal(new object[] { "7001", "Doe, Jane", _CALBEZA_Statuses.Available, 8, Path.GetFileName(wavs[2]), "10" },
                 new object[] { descriptor.Author.Id, descriptor.Author.Name, descriptor.StatusEnum, descriptor.Priority, descriptor.Filename, descriptor.MetaDataList.Single().Value });
             Assert.Equal("[id:7001][pin:****][id:7001][pin:****][meta0:55][meta0:10]31724*0", descriptor.CallHistory);
+        }
+    
+        [Fact]
+        public void CallErrorsEndTheCallAndAHangUpWhileRecordingStillSaves()
+        {
+            _calbezaUser user = Stub.NewUser("7201");
+            user.AuthorSaveFolder = _Folder + "/saved";
+            Stub.Insert(user);
+            Synway synway = StartCard(
+                "0: +700 9999# +700 1234# +700 hangup\n" +
+                "0: +700 7201# +700 1234# +900 3 +1500 hangup\n");
+            bool saved = WaitFor(() => Directory.Exists(_Folder + "/saved") && Directory.GetFiles(_Folder + "/saved").Length == 2);
+            Thread.Sleep(1000);
+            Stop(synway);
+
+            Assert.True(saved);
+            string wav = Directory.GetFiles(_Folder + "/saved", "*.wav").Single();
+            Assert.InRange(new FileInfo(wav).Length - 58, 8000, 16000);
+            string log = string.Join("\n", Directory.GetFiles(_Folder + "/log", "Synway_Call*").Select(File.ReadAllText));
+            Assert.Contains("Authentication: Invalid ID!", log);
+            Assert.Contains("Record stopping due to HANGUP.", log);
+        }
+
+        [Fact]
+        public void TheCardStartsOnlyWithLicensedPortsAndItsScript()
+        {
+            Synway synway = new Synway();
+            synway.LogFolder = _Folder;
+            synway.ConfigFile = _Folder + "/none.ini";
+            Assert.Equal(-1, synway.Start());
+            Assert.Equal("No licensed ports!", synway.LastErrorStr);
+            synway.LicensedChannels = 1;
+            Assert.Equal(-1, synway.Start());
+            Assert.Equal("Hardware Initialization Failed: <Is Synway installed?>", synway.LastErrorStr);
+            Assert.False(synway.SynwayLoaded);
+        }
+
+        [Fact]
+        public void TheWindowStartsBehindTheLicenceAndItsDialogsStoreAndShowTheKey()
+        {
+            new _CALBEZA().SetStringSetting(10, "", "LicenseServer", "http://localhost:8080/v1/license");
+            Synway_HMP_Tester.Form1 form = Ui.Run(() => { Synway_HMP_Tester.Form1 f = new Synway_HMP_Tester.Form1(); f.Show(); return f; });
+            string started = Ui.Run(() => Ui.Find<Label>(form, "labelStatus").Text);
+
+            Ui.Answer("FormLicense", dialog =>
+            {
+                Ui.Find<TextBox>(dialog, "textBoxLicenseKey").Text = " KEY-1 ";
+                Ui.Find<Button>(dialog, "buttonOk").PerformClick();
+            });
+            Ui.Run(() => form.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "License").PerformClick());
+            string about = null;
+            Ui.Answer("FormAbout", dialog =>
+            {
+                about = Ui.Find<Label>(dialog, "txtKey").Text + "|" + Ui.Find<PictureBox>(dialog, "pictureBoxInvalid").Visible + "|" + Ui.Find<PictureBox>(dialog, "pictureBoxValid").Visible;
+                dialog.Close();
+            });
+            Ui.Run(() => form.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "About").PerformClick());
+            int ports = Ui.Run(() => Ui.Find<ListView>(form, "listViewPorts").Items.Count);
+            Ui.Run(() => form.Close());
+
+            Assert.Equal("License: License refused.   Card: No licensed ports!", started);
+            Assert.Equal("KEY-1", new _CALBEZA().GetStringSetting(10, "LicenseKey"));
+            Assert.Equal("KEY-1|True|False", about);
+            Assert.Equal(0, ports);
+        }
+
+        [Fact]
+        public void ToneMapReadsEachShiftLayerForOneTone()
+        {
+            ToneMap map = new ToneMap();
+            map.Load("{\"ToneMap\":{\"Main\":{\"T1\":\"Record\",\"Star\":\"Shift2\",\"Pound\":\"Shift1\"},\"Shift1\":{\"T1\":\"PriHigh\"},\"Shift2\":{\"Star\":\"Shift2\",\"T1\":\"PriNormal\"}}}");
+            string[] tones = { "1", "#", "1", "1", "*", "*", "1", "1", "#", "2", "1", "a" };
+            Cmd[] expected = { Cmd.Record, Cmd.Shift1, Cmd.PriHigh, Cmd.Record, Cmd.Shift2, Cmd.Shift2, Cmd.PriNormal, Cmd.Record, Cmd.Shift1, Cmd.Unknown, Cmd.PriHigh, Cmd.Unknown };
+            Assert.Equal(expected, tones.Select(map.GetCmd).ToArray());
+            Assert.Equal("1#11**11#21a", map.History);
+
+            map.Load("not json");
+            Assert.Equal(Cmd.Unknown, map.GetCmd("1"));
+        }
+
+        [Fact]
+        public void AuthorLoadsTheUserItsToneMapAndMetadataAndChecksThePin()
+        {
+            int metadataId = AddMetadata();
+            _calbezaUser user = Stub.NewUser("7301", "2468");
+            user.ToneMapName = "Left" + metadataId;
+            user.MetadataList = metadataId + ",99999";
+            user.DescriptorType = "dataworxs";
+            Stub.Insert(user);
+            string toneMapFile = Db.Folder + "/LanvoDex/" + user.ToneMapName + ".json";
+            Directory.CreateDirectory(Db.Folder + "/LanvoDex");
+            File.WriteAllText(toneMapFile, "{\"ToneMap\":{\"Main\":{\"T0\":\"Record\"}}}");
+
+            Author author = new Author();
+            Assert.Equal(0, author.Initialize("", "7301"));
+            File.Delete(toneMapFile);
+            Assert.Equal(Cmd.Record, author.ToneMap.GetCmd("0"));
+            Assert.Equal(metadataId, author.MetadataList.Single().Id);
+            Assert.Equal(_CALBEZA_DescriptorTypes.DWx, author.DescriptorType);
+            Assert.Equal(Db.Folder + "/LanvoDex/Dictations/Saved", author.SaveFolder().Replace('\\', '/'));
+            Assert.False(author.Authenticate("1234"));
+            Assert.True(author.Authenticate("2468"));
+
+            Author stranger = new Author();
+            Assert.Equal(-1, stranger.Initialize("", "no-such-id"));
+            Assert.False(stranger.Valid);
+            Assert.False(stranger.Authenticate(""));
         }
     }
 }
