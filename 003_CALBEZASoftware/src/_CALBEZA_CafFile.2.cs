@@ -43,7 +43,6 @@ namespace _CALBEZA_Software {
                     double bytesPerAudioFrame = (_Format.BitsPerChannel * _Format.ChannelsPerFrame) / 8;
                     if (bytesPerAudioFrame > 0) {
                         double audioSignalLength = _DataLength / bytesPerAudioFrame;
-                        audioSignalLength /= _Format.BytesPerPacket;
                         audioSignalLength /= _Format.SampleRate;
 
                         return audioSignalLength;
