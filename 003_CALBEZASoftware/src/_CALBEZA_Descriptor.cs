@@ -202,7 +202,7 @@ namespace _CALBEZA_Software
 			catch (Exception) { }
 			n = apnd.SelectSingleNode("MD5");
 			MD5 = n.InnerText;
-			SignorId = _CALBEZA_XmlHelper.GetStringAttribute(n, "SignorId", "");
+			SignorId = _CALBEZA_XmlHelper.GetStringAttribute(n, "Signor", "");
 			n = apnd.SelectSingleNode("Comments");
 			foreach (XmlNode cn in n)
 			{
