@@ -521,7 +521,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "      <Amazon Service=\"" + defn.DistributionAmazon.Service + "\">");
                                     WriteLine(sw, "        <EndPoint>" + defn.DistributionAmazon.EndPoint + "</EndPoint>");
                                     WriteLine(sw, "        <Bucket>" + defn.DistributionAmazon.BucketName + "</Bucket>");
-                                    WriteLine(sw, "        <SubDir>" + defn.DistributionAmazon.SubDirUnsubstituted + "</SubDir>");
+                                    WriteLine(sw, "        <SubDir>" + DoXmlSubstitutions(defn.DistributionAmazon.SubDirUnsubstituted) + "</SubDir>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionAmazon.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <AccessKey>" + defn.DistributionAmazon.AccessKey + "</AccessKey>");
                                     WriteLine(sw, "        <SecretKey>" + defn.DistributionAmazon.SecretKey + "</SecretKey>");
@@ -538,7 +538,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
                                     WriteLine(sw, "      <Google>");
                                     WriteLine(sw, "        <Bucket>" + defn.DistributionGoogle.BucketName + "</Bucket>");
-                                    WriteLine(sw, "        <SubDir>" + defn.DistributionGoogle.SubDirUnsubstituted + "</SubDir>");
+                                    WriteLine(sw, "        <SubDir>" + DoXmlSubstitutions(defn.DistributionGoogle.SubDirUnsubstituted) + "</SubDir>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionGoogle.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionGoogle.Zipped.ToString() + "\" Password=\"" + defn.DistributionGoogle.ZipPassword + "\" Encryption=\"" + defn.DistributionGoogle.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Google>");
@@ -551,7 +551,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Copy\" Enabled=\"" + defn.Enabled.ToString() + "\">");
                                     WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
                                     WriteLine(sw, "      <Copy>");
-                                    WriteLine(sw, "        <DestinationFolder>" + defn.DistributionCopy.DestinationFolderUnsubstituted + "</DestinationFolder>");
+                                    WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionCopy.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionCopy.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionCopy.Zipped.ToString() + "\" Password=\"" + defn.DistributionCopy.ZipPassword + "\" Encryption=\"" + defn.DistributionCopy.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Copy>");
@@ -572,7 +572,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Dropbox\" Enabled=\"" + defn.Enabled.ToString() + "\">");
                                     WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
                                     WriteLine(sw, "      <Dropbox>");
-                                    WriteLine(sw, "        <DestinationFolder>" + defn.DistributionDropbox.DestinationFolderUnsubstituted + "</DestinationFolder>");
+                                    WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionDropbox.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionDropbox.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <AccessToken>" + defn.DistributionDropbox.AccessToken + "</AccessToken>");
                                     WriteLine(sw, "        <AccountName>" + defn.DistributionDropbox.AccountName + "</AccountName>");
@@ -587,7 +587,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Move\" Enabled=\"" + defn.Enabled.ToString() + "\">");
                                     WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
                                     WriteLine(sw, "      <Move>");
-                                    WriteLine(sw, "        <DestinationFolder>" + defn.DistributionMove.DestinationFolderUnsubstituted + "</DestinationFolder>");
+                                    WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionMove.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionMove.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionMove.Zipped.ToString() + "\" Password=\"" + defn.DistributionMove.ZipPassword + "\" Encryption=\"" + defn.DistributionMove.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Move>");
@@ -620,7 +620,7 @@ namespace _CALBEZA_Software
                                     WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Post\" Enabled=\"" + defn.Enabled.ToString() + "\">");
                                     WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
                                     WriteLine(sw, "      <Post>");
-                                    WriteLine(sw, "        <DestinationFolder>" + defn.DistributionPost.DestinationFolderUnsubstituted + "</DestinationFolder>");
+                                    WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionPost.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionPost.FilenameMask + "]]></FilenameMask>");
                                     WriteLine(sw, "        <Url>" + defn.DistributionPost.Url + "</Url>");
                                     WriteLine(sw, "        <AccountName>" + defn.DistributionPost.AccountName + "</AccountName>");
