@@ -3,7 +3,7 @@
 # the tests under Mono and Xvfb.
 set -e
 cd "$(dirname "$0")"
-packages="mono-complete libmono-sqlite4.0-cil xvfb xauth libgdiplus sqlite3 curl ffmpeg vorbis-tools speex flac sox"
+packages="mono-complete libmono-sqlite4.0-cil xvfb xauth libgdiplus sqlite3 curl ffmpeg vorbis-tools speex flac sox python3-aiosmtpd"
 missing=$(for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || echo "$p"; done)
 if [ -n "$missing" ]; then
   sudo=$( [ "$(id -u)" = 0 ] || echo sudo )

@@ -185,3 +185,46 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// A server program started on a free loopback port for the life of a test class, and ended
+    /// with it.
+    /// </summary>
+    public class LoopbackServer : IDisposable
+    {
+        public readonly int Port = FreePort();
+        private readonly System.Diagnostics.Process _Process;
+
+        public LoopbackServer(string program, string arguments)
+        {
+            var info = new System.Diagnostics.ProcessStartInfo(program, string.Format(arguments, Port));
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = info.RedirectStandardOutput = info.RedirectStandardError = true;
+            _Process = System.Diagnostics.Process.Start(info);
+            _Process.BeginOutputReadLine();
+            _Process.BeginErrorReadLine();
+            for (DateTime end = DateTime.Now.AddSeconds(30); ; Thread.Sleep(200))
+            {
+                try { new System.Net.Sockets.TcpClient("127.0.0.1", Port).Close(); return; }
+                catch (System.Net.Sockets.SocketException) { if (DateTime.Now > end || _Process.HasExited) throw; }
+            }
+        }
+
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            if (!_Process.HasExited)
+                _Process.Kill();
+        }
+    }
+}
