@@ -27,6 +27,7 @@ namespace Tests
 
             dynamic player = open(wav);
             Assert.Equal(16044L, player.FileLengthBytes);
+            Assert.Equal(1, player.FileLengthSecs);
             Assert.Equal("000:01", player.TotalTime);
             Assert.Equal(TimeSpan.FromSeconds(1), player.TotalDuration);
             player.SetPosition(0.5);

@@ -17,7 +17,7 @@ namespace Tests
             _CALBEZA_Descriptor descriptor = new _CALBEZA_Descriptor();
             descriptor.Filename = "note.wav";
             descriptor.Author.Id = "JD";
-            descriptor.Author.Name = "Doe, Jane";
+            descriptor.Author.Name = "Müller, Zoë";
             descriptor.Priority = 8;
             descriptor.Status = (int)_CALBEZA_Statuses.Queued;
             descriptor.StatusStage = 1;
@@ -31,17 +31,19 @@ namespace Tests
             descriptor.MetaDataList.Add(new _CALBEZA_Metadata { Name = "Dept", Value = "<10>" });
             descriptor.CommentList.Add(new _CALBEZA_Comment { Id = "JD", Comment = "urgent & short" });
             descriptor.AttachmentList.Add("letter.doc");
+            descriptor.IndexList.Add(new _CALBEZA_Index { OffsetMs = 1500, Type = "Marker", Note = "see here", UserId = "U2" });
             string pathname = _Folder + "/note.wav.xml";
             Assert.Equal(_CALBEZA.Result.OK, descriptor.WriteXml(pathname));
 
             Assert.True(_CALBEZA_Descriptor.IsDescriptor(pathname));
             _CALBEZA_Descriptor read = new _CALBEZA_Descriptor(pathname);
             Assert.Equal(_CALBEZA.Result.OK, read.LastError);
-            Assert.Equal(new object[] { "note.wav", "JD", "Doe, Jane", 8, _CALBEZA_Statuses.Queued, 1, descriptor.StartDate, 16058u, 2000.0, "[id:1]3", "ABC", "boss", _CALBEZA.DictationType.Addendum },
+            Assert.Equal(new object[] { "note.wav", "JD", "Müller, Zoë", 8, _CALBEZA_Statuses.Queued, 1, descriptor.StartDate, 16058u, 2000.0, "[id:1]3", "ABC", "boss", _CALBEZA.DictationType.Addendum },
                 new object[] { read.Filename, read.Author.Id, read.Author.Name, read.Priority, read.StatusEnum, read.StatusStage, read.StartDate, read.LengthBytes, read.LengthMs, read.CallHistory, read.MD5, read.SignorId, read.Type });
             Assert.Equal("Dept=<10>", read.MetaDataList.Select(m => m.Name + "=" + m.Value).Single());
             Assert.Equal("JD:urgent & short", read.CommentList.Select(c => c.Id + ":" + c.Comment).Single());
             Assert.Equal("letter.doc", read.AttachmentList.Single());
+            Assert.Equal("1500|Marker|see here|U2", read.IndexList.Select(i => i.OffsetMs + "|" + i.Type + "|" + i.Note + "|" + i.UserId).Single());
         }
 
         [Fact]
@@ -105,14 +107,15 @@ namespace Tests
             file.Status = file.MapToDWxStatus(_CALBEZA_Statuses.Available, 1);
             file.Priority = file.MapToDWxPriority(8);
             file.CallHistory = "[id:1]";
+            file.TranStartDate = "2026-12-18 09:30";
             file.SetFieldValue("IF3", "Cardiology");
             file.SetFieldValue("inputfield9", "z");
             Assert.Equal(0, file.Write());
 
             Assert.True(_CALBEZA_DWxXmlFile.IsDescriptor(pathname));
             _CALBEZA_DWxXmlFile read = new _CALBEZA_DWxXmlFile(pathname);
-            Assert.Equal(new object[] { "JD", 140, 50, "[id:1]", "Cardiology", "z" },
-                new object[] { read.AuthorId, read.Status, read.Priority, read.CallHistory, read.InputField[3].Value, read.InputField[9].Value });
+            Assert.Equal(new object[] { "JD", 140, 50, "[id:1]", "2026-12-18 09:30", "Cardiology", "z" },
+                new object[] { read.AuthorId, read.Status, read.Priority, read.CallHistory, read.TranStartDate, read.InputField[3].Value, read.InputField[9].Value });
             Assert.Equal("Cardiology", read.MetaDataList.Single(m => m.Name == "InputField3").Value);
             Assert.True(read.IsAvailable("", 1));
             read.Status = 150;

@@ -69,7 +69,7 @@ namespace Tests
             google.DistributionGoogle.BucketName = "gb";
             google.DistributionGoogle.SubDirUnsubstituted = "sub";
             var post = Definition("post", DistributionType.Post);
-            post.DistributionPost.Url = "http://localhost/upload";
+            post.DistributionPost.Url = "http://localhost/upload?client=7&token=abc";
             post.DistributionPost.AccountName = "acct";
             var speech = Definition("speech", DistributionType.SpeechRec);
             speech.DistributionSpeechRec.Url = "http://localhost/sr";
@@ -83,6 +83,7 @@ namespace Tests
             speech.DistributionSpeechRec.EmailValues.AuthenticationRequired = true;
             speech.DistributionSpeechRec.EmailValues.Username = "mu";
             var email = Definition("email", DistributionType.Email);
+            email.Description = "Zoë's queue";
             EmailValues values = email.DistributionEmail.EmailValues;
             values.Server = "smtp";
             values.Port = 2525;
@@ -92,7 +93,7 @@ namespace Tests
             values.ToAddress = "to@x";
             values.CcAddress = "cc@x";
             values.BccAddress = "bcc@x";
-            values.FromAddress = "from@x";
+            values.FromAddress = "Dictation <from@x>";
             values.Domain = "x";
             values.AuthenticationRequired = true;
             values.Username = "eu";

@@ -64,7 +64,7 @@ namespace Tests
         [Fact]
         public void LockFilesAreCreatedCheckedAndRemoved()
         {
-            string dictation = Path.Combine(_Folder, "dictation.wav");
+            string dictation = Path.Combine(_Folder, "Job1.WAV");
             _CALBEZA_LockFile locks = new _CALBEZA_LockFile();
 
             long id = locks.Create(dictation, "port 1");

@@ -42,12 +42,12 @@ namespace Tests
         [Fact]
         public void FlacFileReadsStreamInfoAndVorbisComments()
         {
-            Tone(_Folder, "tone.wav", "-c 2 -b 16");
+            Make(_Folder, "tone.wav", "sox", "-n -r 8000 -c 2 -b 16 tone.wav synth 1.7 sine 440");
             _CALBEZA_FlacFile flac = new _CALBEZA_FlacFile(Make(_Folder, "tone.flac", "flac", "-s -T ARTIST=Jane -T TITLE=Note -o tone.flac tone.wav"));
 
             Assert.True(flac.Valid);
-            Assert.Equal(new uint[] { 8000, 2, 16, 8000 }, new[] { flac.SampleRate, flac.Channels, flac.BitsPerSample, flac.TotalSamples });
-            Assert.Equal(1, flac.LengthSecs);
+            Assert.Equal(new uint[] { 8000, 2, 16, 13600 }, new[] { flac.SampleRate, flac.Channels, flac.BitsPerSample, flac.TotalSamples });
+            Assert.Equal(2, flac.LengthSecs);
             Assert.StartsWith("reference libFLAC", flac.Vendor);
             Assert.Equal("Jane", flac.VorbisComments["ARTIST"]);
             Assert.Equal("Note", flac.VorbisComments["TITLE"]);
@@ -86,7 +86,7 @@ namespace Tests
 
             Assert.True(spx.Valid);
             Assert.Equal(1, spx.Channels);
-            Assert.StartsWith("1.2", spx.VersionStr);
+            Assert.Matches(@"^1\.2[.0-9]*$", spx.VersionStr);
             Assert.False(new _CALBEZA_SpxFile(Make(_Folder, "tone.ogg", "oggenc", "--quiet tone.wav -o tone.ogg")).Valid);
         }
 
@@ -168,7 +168,9 @@ namespace Tests
             byte[] wav = File.ReadAllBytes(Tone(_Folder, "tone.wav"));
             byte[] deed = Encoding.ASCII.GetBytes("DEED\0\0\0\0AuthorId=JD\r\nWorkType=Memo\r\n");
             BitConverter.GetBytes(deed.Length - 8).CopyTo(deed, 4);
-            File.WriteAllBytes(_Folder + "/deed.wav", wav.Take(36).Concat(deed).Concat(wav.Skip(36)).ToArray());
+            byte[] withDeed = wav.Take(36).Concat(deed).Concat(wav.Skip(36)).ToArray();
+            BitConverter.GetBytes(withDeed.Length - 8).CopyTo(withDeed, 4);
+            File.WriteAllBytes(_Folder + "/deed.wav", withDeed);
 
             _CALBEZA_DictaphoneWaveFile file = new _CALBEZA_DictaphoneWaveFile(_Folder + "/deed.wav");
             Assert.True(file.Valid);

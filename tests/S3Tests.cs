@@ -47,12 +47,14 @@ namespace Tests
             _CALBEZA_AWS aws = Client();
             Assert.Equal(_CALBEZA.Result.OK, aws.SendFileToS3(_File, "dictation", "", "job1.wav"));
             Assert.Equal(_CALBEZA.Result.OK, aws.SendFileToS3(_File, "dictation", "Smith", "job2.wav"));
+            Assert.Equal(_CALBEZA.Result.OK, aws.SendFileToS3(_File, "dictation", "Smithers", "job3.wav"));
+            Assert.Equal(_CALBEZA.Result.OK, aws.SendFileToS3(_File, "dictation", "", "Smith"));
             using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.StoredProfileAWSCredentials("calbeza"), Amazon.RegionEndpoint.EUWest2))
             using (var stored = new StreamReader(s3.GetObject("dictation", "Smith/job2.wav").ResponseStream))
                 Assert.Equal("wave data", stored.ReadToEnd());
 
-            Assert.Equal(new[] { "Smith/job2.wav", "job1.wav" }, aws.GetFileListFromS3("dictation", "", ""));
-            Assert.Equal(new[] { "job2.wav" }, aws.GetFileListFromS3("dictation", "Smith", "Smith/"));
+            Assert.Equal(new[] { "Smith", "Smith/job2.wav", "Smithers/job3.wav", "job1.wav" }, aws.GetFileListFromS3("dictation", "", ""));
+            Assert.Equal(new[] { "job2.wav" }, aws.GetFileListFromS3("dictation", "Smith", ""));
             Assert.Equal(_CALBEZA.Result.OK, aws.LastError);
         }
 

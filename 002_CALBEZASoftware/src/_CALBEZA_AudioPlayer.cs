@@ -114,7 +114,7 @@ namespace _CALBEZA_Software
                 else
                 {
                     if (MainOutputStream.WaveFormat.AverageBytesPerSecond > 0)
-                        FileLengthSecs = (int)(finf.Length / MainOutputStream.WaveFormat.AverageBytesPerSecond);
+                        FileLengthSecs = (int)MainOutputStream.TotalTime.TotalSeconds;
                     AvgBytesPerSec = MainOutputStream.WaveFormat.AverageBytesPerSecond; 
                 }
             }

@@ -72,7 +72,7 @@ namespace _CALBEZA_Software
           {
             if (subDir.Length > 0)
             {
-              if (o.Key.ToLower().StartsWith(subDir.ToLower()) == true)
+              if (o.Key.ToLower().StartsWith(subDir.ToLower() + "/") == true)
               {
                 FileNames.Add(o.Key.Substring(subDir.Length + 1));
               }

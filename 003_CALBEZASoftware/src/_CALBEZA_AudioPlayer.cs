@@ -91,7 +91,7 @@ namespace _CALBEZA_Software
         else
         {
           if (MainOutputStream.WaveFormat.AverageBytesPerSecond > 0)
-            FileLengthSecs = (int)(fi.Length / (long)MainOutputStream.WaveFormat.AverageBytesPerSecond);
+            FileLengthSecs = (int)MainOutputStream.TotalTime.TotalSeconds;
           AvgBytesPerSec = MainOutputStream.WaveFormat.AverageBytesPerSecond;
         }
       }

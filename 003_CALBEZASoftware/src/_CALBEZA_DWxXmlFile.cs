@@ -203,7 +203,7 @@ namespace _CALBEZA_Software
                                 case "Id":
                                     TranId = subSubNode.InnerText;
                                     break;
-                                case "TranStartDate":
+                                case "StartDate":
                                     TranStartDate = subSubNode.InnerText;
                                     break;
                                 case "StopDate":

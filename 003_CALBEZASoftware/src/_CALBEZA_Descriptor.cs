@@ -305,7 +305,7 @@ namespace _CALBEZA_Software
 					using (StreamWriter sw = new StreamWriter(fs))
 					{
 						// Initial node
-						WriteLine(sw, "<?xml version=\"1.0\" encoding=\"us-ascii\"?>");
+						WriteLine(sw, "<?xml version=\"1.0\" encoding=\"utf-8\"?>");
 						WriteLine(sw, "<" + RootNodeName + ">");
 						WriteLine(sw, "  <" + AppNodeName + " Version=\"" + Ver + "\">");
 
@@ -345,7 +345,7 @@ namespace _CALBEZA_Software
 						WriteLine(sw, "    <Indeces>");
 						foreach(_CALBEZA_Index _CALBEZA_Index in IndexList)
 						{
-							WriteLine(sw, "      <Index></Index>");
+							WriteLine(sw, "      <Index OffsetMs=\"" + _CALBEZA_Index.OffsetMs.ToString() + "\" Type=\"" + _CALBEZA_Index.Type + "\" UserId=\"" + _CALBEZA_Index.UserId + "\"><![CDATA[" + _CALBEZA_Index.Note + "]]></Index>");
 						}
 						WriteLine(sw, "    </Indeces>");
 						WriteLine(sw, "    <Attachments>");

@@ -153,6 +153,8 @@ namespace _CALBEZA_Software
                         {
                             outFs.Write(buffer, 0, nbytes);
                         }
+                        outFs.Position = 4;
+                        bw.Write((uint)(outFs.Length - 8));
                     }
                 }
             }

@@ -497,12 +497,12 @@ namespace _CALBEZA_Software
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                     {
-                        WriteLine(sw, "<?xml version=\"1.0\" encoding=\"us-ascii\"?>");
+                        WriteLine(sw, "<?xml version=\"1.0\" encoding=\"utf-8\"?>");
                         WriteLine(sw, "<" + RootNodeName + ">");
                         //
                         // Write the attributes for the entire application.
                         //
-                        WriteLine(sw, "  <" + AppNodeName + " Name=\"" + _Name + "\">");
+                        WriteLine(sw, "  <" + AppNodeName + " Name=\"" + DoXmlSubstitutions(_Name) + "\">");
                         foreach (string name in nameList)
                         {
                             _CALBEZA_DistributionDefinition defn = GetDefinitionByName(name);
@@ -516,17 +516,17 @@ namespace _CALBEZA_Software
                                 // Amazon
                                 //--------------------------------
                                 case DistributionType.Amazon:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Amazon\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
-                                    WriteLine(sw, "      <Amazon Service=\"" + defn.DistributionAmazon.Service + "\">");
-                                    WriteLine(sw, "        <EndPoint>" + defn.DistributionAmazon.EndPoint + "</EndPoint>");
-                                    WriteLine(sw, "        <Bucket>" + defn.DistributionAmazon.BucketName + "</Bucket>");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Amazon\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
+                                    WriteLine(sw, "      <Amazon Service=\"" + DoXmlSubstitutions(defn.DistributionAmazon.Service) + "\">");
+                                    WriteLine(sw, "        <EndPoint>" + DoXmlSubstitutions(defn.DistributionAmazon.EndPoint) + "</EndPoint>");
+                                    WriteLine(sw, "        <Bucket>" + DoXmlSubstitutions(defn.DistributionAmazon.BucketName) + "</Bucket>");
                                     WriteLine(sw, "        <SubDir>" + DoXmlSubstitutions(defn.DistributionAmazon.SubDirUnsubstituted) + "</SubDir>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionAmazon.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <AccessKey>" + defn.DistributionAmazon.AccessKey + "</AccessKey>");
-                                    WriteLine(sw, "        <SecretKey>" + defn.DistributionAmazon.SecretKey + "</SecretKey>");
-                                    WriteLine(sw, "        <ProfileName>" + defn.DistributionAmazon.ProfileName + "</ProfileName>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionAmazon.Zipped.ToString() + "\" Password=\"" + defn.DistributionAmazon.ZipPassword + "\" Encryption=\"" + defn.DistributionAmazon.ZipEncryption.ToString() + "\" />");
+                                    WriteLine(sw, "        <AccessKey>" + DoXmlSubstitutions(defn.DistributionAmazon.AccessKey) + "</AccessKey>");
+                                    WriteLine(sw, "        <SecretKey>" + DoXmlSubstitutions(defn.DistributionAmazon.SecretKey) + "</SecretKey>");
+                                    WriteLine(sw, "        <ProfileName>" + DoXmlSubstitutions(defn.DistributionAmazon.ProfileName) + "</ProfileName>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionAmazon.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionAmazon.ZipPassword) + "\" Encryption=\"" + defn.DistributionAmazon.ZipEncryption.ToString() + "\" />");
                                     WriteLine(sw, "      </Amazon>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -534,13 +534,13 @@ namespace _CALBEZA_Software
                                 // Google
                                 //--------------------------------
                                 case DistributionType.Google:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Google\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Google\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "      <Google>");
-                                    WriteLine(sw, "        <Bucket>" + defn.DistributionGoogle.BucketName + "</Bucket>");
+                                    WriteLine(sw, "        <Bucket>" + DoXmlSubstitutions(defn.DistributionGoogle.BucketName) + "</Bucket>");
                                     WriteLine(sw, "        <SubDir>" + DoXmlSubstitutions(defn.DistributionGoogle.SubDirUnsubstituted) + "</SubDir>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionGoogle.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionGoogle.Zipped.ToString() + "\" Password=\"" + defn.DistributionGoogle.ZipPassword + "\" Encryption=\"" + defn.DistributionGoogle.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionGoogle.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionGoogle.ZipPassword) + "\" Encryption=\"" + defn.DistributionGoogle.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Google>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -548,12 +548,12 @@ namespace _CALBEZA_Software
                                 // Copy
                                 //--------------------------------
                                 case DistributionType.Copy:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Copy\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Copy\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "      <Copy>");
                                     WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionCopy.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionCopy.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionCopy.Zipped.ToString() + "\" Password=\"" + defn.DistributionCopy.ZipPassword + "\" Encryption=\"" + defn.DistributionCopy.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionCopy.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionCopy.ZipPassword) + "\" Encryption=\"" + defn.DistributionCopy.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Copy>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -561,22 +561,22 @@ namespace _CALBEZA_Software
                                 // Delete
                                 //--------------------------------
                                 case DistributionType.Delete:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Delete\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Delete\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "    </Definition>");
                                     break;
                                 //--------------------------------
                                 // Dropbox
                                 //--------------------------------
                                 case DistributionType.Dropbox:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Dropbox\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Dropbox\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "      <Dropbox>");
                                     WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionDropbox.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionDropbox.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <AccessToken>" + defn.DistributionDropbox.AccessToken + "</AccessToken>");
-                                    WriteLine(sw, "        <AccountName>" + defn.DistributionDropbox.AccountName + "</AccountName>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionDropbox.Zipped.ToString() + "\" Password=\"" + defn.DistributionDropbox.ZipPassword + "\" Encryption=\"" + defn.DistributionDropbox.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <AccessToken>" + DoXmlSubstitutions(defn.DistributionDropbox.AccessToken) + "</AccessToken>");
+                                    WriteLine(sw, "        <AccountName>" + DoXmlSubstitutions(defn.DistributionDropbox.AccountName) + "</AccountName>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionDropbox.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionDropbox.ZipPassword) + "\" Encryption=\"" + defn.DistributionDropbox.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Dropbox>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -584,12 +584,12 @@ namespace _CALBEZA_Software
                                 // Move
                                 //--------------------------------
                                 case DistributionType.Move:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Move\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Move\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "      <Move>");
                                     WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionMove.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionMove.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionMove.Zipped.ToString() + "\" Password=\"" + defn.DistributionMove.ZipPassword + "\" Encryption=\"" + defn.DistributionMove.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionMove.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionMove.ZipPassword) + "\" Encryption=\"" + defn.DistributionMove.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Move>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -597,19 +597,19 @@ namespace _CALBEZA_Software
                                 // Email
                                 //--------------------------------
                                 case DistributionType.Email:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Email\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
-                                    WriteLine(sw, "      <Email Server=\"" + defn.DistributionEmail.EmailValues.Server + "\" Port=\"" + defn.DistributionEmail.EmailValues.Port.ToString() + "\" Html=\"" + defn.DistributionEmail.EmailValues.IsHtml.ToString() + "\">");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Email\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
+                                    WriteLine(sw, "      <Email Server=\"" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Server) + "\" Port=\"" + defn.DistributionEmail.EmailValues.Port.ToString() + "\" Html=\"" + defn.DistributionEmail.EmailValues.IsHtml.ToString() + "\">");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionEmail.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <Subject>" + defn.DistributionEmail.EmailValues.Subject + "</Subject>");
-                                    WriteLine(sw, "        <Body>" + defn.DistributionEmail.EmailValues.Body + "</Body>");
-                                    WriteLine(sw, "        <ToAddress>" + defn.DistributionEmail.EmailValues.ToAddress + "</ToAddress>");
-                                    WriteLine(sw, "        <CcAddress>" + defn.DistributionEmail.EmailValues.CcAddress + "</CcAddress>");
-                                    WriteLine(sw, "        <BccAddress>" + defn.DistributionEmail.EmailValues.BccAddress + "</BccAddress>");
-                                    WriteLine(sw, "        <FromAddress>" + defn.DistributionEmail.EmailValues.FromAddress + "</FromAddress>");
-                                    WriteLine(sw, "        <Domain>" + defn.DistributionEmail.EmailValues.Domain + "</Domain>");
-                                    WriteLine(sw, "        <Authentication Required=\"" + defn.DistributionEmail.EmailValues.AuthenticationRequired.ToString() + "\" Username=\"" + defn.DistributionEmail.EmailValues.Username + "\" Password=\"" + defn.DistributionEmail.EmailValues.Password + "\" />");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionEmail.Zipped.ToString() + "\" Password=\"" + defn.DistributionEmail.ZipPassword + "\" Encryption=\"" + defn.DistributionEmail.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <Subject>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Subject) + "</Subject>");
+                                    WriteLine(sw, "        <Body>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Body) + "</Body>");
+                                    WriteLine(sw, "        <ToAddress>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.ToAddress) + "</ToAddress>");
+                                    WriteLine(sw, "        <CcAddress>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.CcAddress) + "</CcAddress>");
+                                    WriteLine(sw, "        <BccAddress>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.BccAddress) + "</BccAddress>");
+                                    WriteLine(sw, "        <FromAddress>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.FromAddress) + "</FromAddress>");
+                                    WriteLine(sw, "        <Domain>" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Domain) + "</Domain>");
+                                    WriteLine(sw, "        <Authentication Required=\"" + defn.DistributionEmail.EmailValues.AuthenticationRequired.ToString() + "\" Username=\"" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Username) + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionEmail.EmailValues.Password) + "\" />");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionEmail.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionEmail.ZipPassword) + "\" Encryption=\"" + defn.DistributionEmail.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Email>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -617,14 +617,14 @@ namespace _CALBEZA_Software
                                 // Post
                                 //--------------------------------
                                 case DistributionType.Post:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Post\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Post\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "      <Post>");
                                     WriteLine(sw, "        <DestinationFolder>" + DoXmlSubstitutions(defn.DistributionPost.DestinationFolderUnsubstituted) + "</DestinationFolder>");
                                     WriteLine(sw, "        <FilenameMask><![CDATA[" + defn.DistributionPost.FilenameMask + "]]></FilenameMask>");
-                                    WriteLine(sw, "        <Url>" + defn.DistributionPost.Url + "</Url>");
-                                    WriteLine(sw, "        <AccountName>" + defn.DistributionPost.AccountName + "</AccountName>");
-                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionPost.Zipped.ToString() + "\" Password=\"" + defn.DistributionPost.ZipPassword + "\" Encryption=\"" + defn.DistributionPost.ZipEncryption.ToString() + "\"/>");
+                                    WriteLine(sw, "        <Url>" + DoXmlSubstitutions(defn.DistributionPost.Url) + "</Url>");
+                                    WriteLine(sw, "        <AccountName>" + DoXmlSubstitutions(defn.DistributionPost.AccountName) + "</AccountName>");
+                                    WriteLine(sw, "        <Zip Enabled=\"" + defn.DistributionPost.Zipped.ToString() + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionPost.ZipPassword) + "\" Encryption=\"" + defn.DistributionPost.ZipEncryption.ToString() + "\"/>");
                                     WriteLine(sw, "      </Post>");
                                     WriteLine(sw, "    </Definition>");
                                     break;
@@ -632,23 +632,23 @@ namespace _CALBEZA_Software
                                 // SpeechRec
                                 //--------------------------------
                                 case DistributionType.SpeechRec:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"SpeechRec\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
-                                    WriteLine(sw, "      <SpeechRec Type=\"" + defn.DistributionSpeechRec.Type + "\">");
-                                    WriteLine(sw, "        <Url>" + defn.DistributionSpeechRec.Url + "</Url>");
-                                    WriteLine(sw, "        <Username>" + defn.DistributionSpeechRec.Username + "</Username>");
-                                    WriteLine(sw, "        <Password>" + defn.DistributionSpeechRec.Password + "</Password>");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"SpeechRec\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
+                                    WriteLine(sw, "      <SpeechRec Type=\"" + DoXmlSubstitutions(defn.DistributionSpeechRec.Type) + "\">");
+                                    WriteLine(sw, "        <Url>" + DoXmlSubstitutions(defn.DistributionSpeechRec.Url) + "</Url>");
+                                    WriteLine(sw, "        <Username>" + DoXmlSubstitutions(defn.DistributionSpeechRec.Username) + "</Username>");
+                                    WriteLine(sw, "        <Password>" + DoXmlSubstitutions(defn.DistributionSpeechRec.Password) + "</Password>");
                                     WriteLine(sw, "        <EmailTranscript>" + defn.DistributionSpeechRec.EmailTranscript.ToString() + "</EmailTranscript>");
                                     WriteLine(sw, "        <WriteTranscript>" + defn.DistributionSpeechRec.WriteTranscriptFile.ToString() + "</WriteTranscript>");
-                                    WriteLine(sw, "        <Email Server=\"" + defn.DistributionSpeechRec.EmailValues.Server + "\" Port=\"" + defn.DistributionSpeechRec.EmailValues.Port.ToString() + "\" Html=\"" + defn.DistributionSpeechRec.EmailValues.IsHtml.ToString() + "\">");
-                                    WriteLine(sw, "          <Subject>" + defn.DistributionSpeechRec.EmailValues.Subject + "</Subject>");
-                                    WriteLine(sw, "          <Body>" + defn.DistributionSpeechRec.EmailValues.Body + "</Body>");
-                                    WriteLine(sw, "          <ToAddress>" + defn.DistributionSpeechRec.EmailValues.ToAddress + "</ToAddress>");
-                                    WriteLine(sw, "          <CcAddress>" + defn.DistributionSpeechRec.EmailValues.CcAddress + "</CcAddress>");
-                                    WriteLine(sw, "          <BccAddress>" + defn.DistributionSpeechRec.EmailValues.BccAddress + "</BccAddress>");
-                                    WriteLine(sw, "          <FromAddress>" + defn.DistributionSpeechRec.EmailValues.FromAddress + "</FromAddress>");
-                                    WriteLine(sw, "          <Domain>" + defn.DistributionSpeechRec.EmailValues.Domain + "</Domain>");
-                                    WriteLine(sw, "          <Authentication Required=\"" + defn.DistributionSpeechRec.EmailValues.AuthenticationRequired.ToString() + "\" Username=\"" + defn.DistributionSpeechRec.EmailValues.Username + "\" Password=\"" + defn.DistributionSpeechRec.EmailValues.Password + "\" />");
+                                    WriteLine(sw, "        <Email Server=\"" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Server) + "\" Port=\"" + defn.DistributionSpeechRec.EmailValues.Port.ToString() + "\" Html=\"" + defn.DistributionSpeechRec.EmailValues.IsHtml.ToString() + "\">");
+                                    WriteLine(sw, "          <Subject>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Subject) + "</Subject>");
+                                    WriteLine(sw, "          <Body>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Body) + "</Body>");
+                                    WriteLine(sw, "          <ToAddress>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.ToAddress) + "</ToAddress>");
+                                    WriteLine(sw, "          <CcAddress>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.CcAddress) + "</CcAddress>");
+                                    WriteLine(sw, "          <BccAddress>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.BccAddress) + "</BccAddress>");
+                                    WriteLine(sw, "          <FromAddress>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.FromAddress) + "</FromAddress>");
+                                    WriteLine(sw, "          <Domain>" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Domain) + "</Domain>");
+                                    WriteLine(sw, "          <Authentication Required=\"" + defn.DistributionSpeechRec.EmailValues.AuthenticationRequired.ToString() + "\" Username=\"" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Username) + "\" Password=\"" + DoXmlSubstitutions(defn.DistributionSpeechRec.EmailValues.Password) + "\" />");
                                     WriteLine(sw, "        </Email>");
                                     WriteLine(sw, "      </SpeechRec>");
                                     WriteLine(sw, "    </Definition>");
@@ -657,8 +657,8 @@ namespace _CALBEZA_Software
                                 // Null
                                 //--------------------------------
                                 case DistributionType.Nil:
-                                    WriteLine(sw, "    <Definition Name=\"" + defn.Name + "\" Type=\"Nil\" Enabled=\"" + defn.Enabled.ToString() + "\">");
-                                    WriteLine(sw, "      <Description>" + defn.Description + "</Description >");
+                                    WriteLine(sw, "    <Definition Name=\"" + DoXmlSubstitutions(defn.Name) + "\" Type=\"Nil\" Enabled=\"" + defn.Enabled.ToString() + "\">");
+                                    WriteLine(sw, "      <Description>" + DoXmlSubstitutions(defn.Description) + "</Description >");
                                     WriteLine(sw, "    </Definition>");
                                     break;
                             }

@@ -42,10 +42,8 @@ namespace _CALBEZA_Software
             {
                 try
                 {
-                    // Both operands are uint, so the division truncates before Math.Round: 100000
-                    // samples at 44100 Hz gives 2. A SampleRate of 0 throws DivideByZeroException,
-                    // returned here as -1.
-                    return Math.Round((double)(TotalSamples / SampleRate));
+                    // A SampleRate of 0 throws DivideByZeroException, returned here as -1.
+                    return (double)Math.Round((decimal)TotalSamples / SampleRate);
                 }
                 catch
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace _CALBEZA_Software
 {
@@ -27,7 +28,7 @@ namespace _CALBEZA_Software
                     }
                     sw.Close();
                 }
-                _Locks.Add(id, fn.ToLower());
+                _Locks.Add(id, fn);
             }
             catch (Exception e)
             {
@@ -39,7 +40,7 @@ namespace _CALBEZA_Software
         public bool IsLocked(string pathname)
         {
             string fn = pathname.ToLower() + ".lck";
-            if (_Locks.ContainsValue(fn))
+            if (_Locks.Values.Contains(fn, StringComparer.OrdinalIgnoreCase))
             {
                 return true;
             }

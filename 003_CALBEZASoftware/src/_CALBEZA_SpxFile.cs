@@ -89,7 +89,7 @@ namespace _CALBEZA_Software
             {
                 return;
             }
-            VersionStr = hoge.GetString(ver);
+            VersionStr = hoge.GetString(ver).TrimEnd((char)0);
 
             // チャンネル数
             var chan = new byte[4];
