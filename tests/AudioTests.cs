@@ -56,6 +56,10 @@ namespace Tests
             Assert.Equal("000:01", player.TotalTime);
             Forget(player);
             Assert.Equal("000:00", open(_Folder + "/none.wav").TotalTime);
+            File.WriteAllText(_Folder + "/note.ogg", "not played here");
+            player = open(_Folder + "/note.ogg");
+            player.RepositionToSecs(1);
+            Forget(player);
         }
 
         // Closing a WaveOut reaches winmm.dll, which Mono has not: keep the finalizers of the
@@ -88,6 +92,9 @@ namespace Tests
             Assert.Equal(46 + 16000, new FileInfo(wav).Length);
             using (WaveFileReader reader = new WaveFileReader(wav))
                 Assert.Equal(TimeSpan.FromSeconds(0.5), reader.TotalTime);
+            // a recorder that has not recorded takes the block size from its settings
+            Assert.Equal(_CALBEZA.Result.OK, new _CALBEZA_AudioRecorder(wav).Truncate(0.25m));
+            Assert.Equal(46 + 8000, new FileInfo(wav).Length);
         }
     }
 }

@@ -49,6 +49,10 @@ namespace Tests
                 Assert.Equal(_CALBEZA.Result.SourceFileNotFound, media.Convert(_Folder + "/none.wav", _Folder + "/x.ogg", info));
                 File.WriteAllText(_Folder + "/a.txt", "");
                 Assert.Equal(_CALBEZA.Result.FileTypeNotSupported, media.Convert(_Folder + "/a.txt", _Folder + "/x.ogg", info));
+                // a converter that fails on a file that is not audio
+                File.WriteAllText(_Folder + "/bad.wav", "not audio");
+                Assert.Equal(_CALBEZA.Result.Error, media.Convert(_Folder + "/bad.wav", _Folder + "/bad.ogg", info));
+                Assert.Equal(_CALBEZA.Result.Error, media.ConvertOggToWav(_Folder + "/bad.wav", _Folder + "/bad2.wav", info));
                 Assert.True(media.IsExtensionSupported("FLAC"));
             }
             finally

@@ -17,7 +17,7 @@ namespace Tests
             _CALBEZA_Descriptor descriptor = new _CALBEZA_Descriptor();
             descriptor.Filename = "note.wav";
             descriptor.Author.Id = "JD";
-            descriptor.Author.Name = "Müller, Zoë";
+            descriptor.Author.Name = "Müller & <Co>, Zoë";
             descriptor.Priority = 8;
             descriptor.Status = (int)_CALBEZA_Statuses.Queued;
             descriptor.StatusStage = 1;
@@ -38,7 +38,7 @@ namespace Tests
             Assert.True(_CALBEZA_Descriptor.IsDescriptor(pathname));
             _CALBEZA_Descriptor read = new _CALBEZA_Descriptor(pathname);
             Assert.Equal(_CALBEZA.Result.OK, read.LastError);
-            Assert.Equal(new object[] { "note.wav", "JD", "Müller, Zoë", 8, _CALBEZA_Statuses.Queued, 1, descriptor.StartDate, 16058u, 2000.0, "[id:1]3", "ABC", "boss", _CALBEZA.DictationType.Addendum },
+            Assert.Equal(new object[] { "note.wav", "JD", "Müller & <Co>, Zoë", 8, _CALBEZA_Statuses.Queued, 1, descriptor.StartDate, 16058u, 2000.0, "[id:1]3", "ABC", "boss", _CALBEZA.DictationType.Addendum },
                 new object[] { read.Filename, read.Author.Id, read.Author.Name, read.Priority, read.StatusEnum, read.StatusStage, read.StartDate, read.LengthBytes, read.LengthMs, read.CallHistory, read.MD5, read.SignorId, read.Type });
             Assert.Equal("Dept=<10>", read.MetaDataList.Select(m => m.Name + "=" + m.Value).Single());
             Assert.Equal("JD:urgent & short", read.CommentList.Select(c => c.Id + ":" + c.Comment).Single());
@@ -63,6 +63,8 @@ namespace Tests
             Assert.True(descriptor.IsAvailable("tx1", 0));
             Assert.False(descriptor.IsAvailable("tx1", 0, false));
             Assert.Equal(_CALBEZA_Statuses.Complete, new _CALBEZA_Descriptor(descriptor.Pathname).StatusEnum);
+            descriptor.Pathname = _Folder + "/missing/d.xml";
+            Assert.Equal(_CALBEZA.Result.Exception, descriptor.UpdateStatus(_CALBEZA_Statuses.Queued, "", 1));
 
             File.WriteAllText(_Folder + "/other.xml", "<NewDataSet/>");
             Assert.False(_CALBEZA_Descriptor.IsDescriptor(_Folder + "/other.xml"));
@@ -126,6 +128,8 @@ namespace Tests
             int stage = 0;
             Assert.Equal(_CALBEZA_Statuses.Suspended, read.MapTo2RCStatus(210, ref stage));
             Assert.Equal(2, stage);
+            foreach (_CALBEZA_Statuses done in new[] { _CALBEZA_Statuses.PostProcess, _CALBEZA_Statuses.Complete, _CALBEZA_Statuses.Archived })
+                Assert.Equal(done, read.MapTo2RCStatus(read.MapToDWxStatus(done, 0), ref stage));
             Assert.Equal(-1, read.MapToDWxStatus(_CALBEZA_Statuses.Reserved, 3));
             Assert.Equal(new[] { 0, 10, 75, 100 }, new[] { 0, 2, 14, 16 }.Select(read.MapToDWxPriority).ToArray());
             Assert.Equal(new[] { 0, 2, 8, 16 }, new[] { 0, 10, 75, 100 }.Select(read.MapTo2RCPriority).ToArray());
@@ -145,7 +149,7 @@ namespace Tests
             XmlNode item = xml.GetAppNode(doc, "Item");
 
             Assert.Equal(new object[] { "n", "d", 3, 7, 9.5 }, new object[] { xml.GetStringNode(app, "Name", "d"), xml.GetStringNode(item, "Missing", "d"), xml.GetIntegerNode(app, "Count", 7), xml.GetIntegerNode(item, "Missing", 7), xml.GetDoubleNode(item, "Missing", 9.5) });
-            Assert.Equal(new object[] { true, true, false, 2.5, 4.0 }, new object[] { xml.GetBoolAttribute(item, "Flag", false), xml.GetBoolAttribute(item, "Empty", true), xml.GetBoolAttribute(item, "Missing", true), xml.GetDoubleAttribute(item, "Size", 0), xml.GetDoubleAttribute(null, "Size", 4) });
+            Assert.Equal(new object[] { true, true, true, 2.5, 4.0, 3.5, "d", 7 }, new object[] { xml.GetBoolAttribute(item, "Flag", false), xml.GetBoolAttribute(item, "Empty", true), xml.GetBoolAttribute(item, "Missing", true), xml.GetDoubleAttribute(item, "Size", 0), xml.GetDoubleAttribute(null, "Size", 4), xml.GetDoubleAttribute(item, "Missing", 3.5), xml.GetStringAttribute(item, "Missing", "d"), xml.GetIntegerAttribute(item, "Missing", 7) });
             Assert.Equal("a&b<c", xml.RemoveXmlSubstitutions(xml.DoXmlSubstitutions("a&b<c")));
         }
 
@@ -155,10 +159,8 @@ namespace Tests
             _CALBEZA_User user = new _CALBEZA_User();
             user.Name = "Doe, Jane";
             Assert.Equal("Jane|Doe|Doe, Jane", user.FirstName + "|" + user.LastName + "|" + user.Name);
-            user = new _CALBEZA_User();
             user.Name = "Mary Ann Smith";
             Assert.Equal("Mary Ann|Smith", user.FirstName + "|" + user.LastName);
-            user = new _CALBEZA_User();
             user.Name = "Cher";
             Assert.Equal("Cher", user.Name);
 
@@ -177,8 +179,10 @@ namespace Tests
             {
                 Assert.Equal(new[] { "IF1", "Department", "" }, new[] { mapped("Dwx"), mapped("Philips"), mapped("Other") });
             }
-            metadata.MappedFieldName = "Dwx:IF2";
-            Assert.Equal("Dwx:IF2", metadata.MappedFieldNameFor("Philips"));
+            metadata.MappedFieldName = metadataTwin.MappedFieldName = "Dwx:IF2";
+            Assert.Equal(new[] { "IF2", "", "IF2", "" }, new[] { metadata.MappedFieldNameFor("Dwx"), metadata.MappedFieldNameFor("Philips"), metadataTwin.MappedFieldNameFor("Dwx"), metadataTwin.MappedFieldNameFor("Philips") });
+            metadata.MappedFieldName = "IF2";
+            Assert.Equal("IF2", metadata.MappedFieldNameFor("Philips"));
             Assert.Equal(new[] { "10", "20" }, metadataTwin.AllowedValuesList);
         }
     }

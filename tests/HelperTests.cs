@@ -46,16 +46,22 @@ namespace Tests
         public void CorrectionsApplyWidestFirstWithTheirCaseFlagAndAreCounted()
         {
             string first = Path.Combine(_Folder, "names.txt");
-            File.WriteAllLines(first, new[] { "! names", "", "st,street", "st john,Saint John", "NHS,National Health Service,T" });
+            File.WriteAllLines(first, new[] { "! names", "", "rd,road,", "st,street", "st john,Saint John", "NHS,National Health Service,T" });
             string second = Path.Combine(_Folder, "words.txt");
             File.WriteAllLines(second, new[] { "stat,immediately,f" });
             _CALBEZA_CorrectionHelper helper = new _CALBEZA_CorrectionHelper();
 
-            string text = helper.DoSubstitutions("st john road st: nhs NHS, stat", new List<string> { first, Path.Combine(_Folder, "missing.txt"), second });
+            string text = helper.DoSubstitutions("st john road st: nhs NHS, stat rd", new List<string> { first, Path.Combine(_Folder, "missing.txt"), second });
 
-            Assert.Equal("Saint John road street: nhs National Health Service, immediately", text);
-            Assert.Equal(4, helper.SubstitutionCount);
+            Assert.Equal("Saint John road street: nhs National Health Service, immediately road", text);
+            Assert.Equal(5, helper.SubstitutionCount);
             Assert.Equal(0, helper.LastStatus);
+
+            // a pattern that is not a regular expression is skipped
+            string bad = Path.Combine(_Folder, "bad.txt");
+            File.WriteAllLines(bad, new[] { "(b,c", "a,z" });
+            Assert.Equal("z (b", helper.DoSubstitutions("a (b", bad));
+            Assert.Equal(-10, helper.LastStatus);
 
             Assert.Equal("st", helper.DoSubstitutions("st", Path.Combine(_Folder, "missing.txt")));
             Assert.Equal(new object[] { -1, "No substitutions found.", 0 }, new object[] { helper.LastStatus, helper.LastStatusStr, helper.SubstitutionCount });

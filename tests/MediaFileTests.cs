@@ -43,7 +43,10 @@ namespace Tests
         public void FlacFileReadsStreamInfoAndVorbisComments()
         {
             Make(_Folder, "tone.wav", "sox", "-n -r 8000 -c 2 -b 16 tone.wav synth 1.7 sine 440");
-            _CALBEZA_FlacFile flac = new _CALBEZA_FlacFile(Make(_Folder, "tone.flac", "flac", "-s -T ARTIST=Jane -T TITLE=Note -o tone.flac tone.wav"));
+            string pathname = Make(_Folder, "tone.flac", "flac", "-s -T ARTIST=Joe -T ARTIST=Jane -T TITLE=Note -o tone.flac tone.wav");
+            _CALBEZA_FlacFile flac;
+            using (File.Open(pathname, FileMode.Open, FileAccess.Read, FileShare.Read))
+                flac = new _CALBEZA_FlacFile(pathname);
 
             Assert.True(flac.Valid);
             Assert.Equal(new uint[] { 8000, 2, 16, 13600 }, new[] { flac.SampleRate, flac.Channels, flac.BitsPerSample, flac.TotalSamples });
@@ -62,7 +65,10 @@ namespace Tests
         public void CafFileReadsTheFormatAndItsLength()
         {
             Tone(_Folder, "tone.wav");
-            _CALBEZA_CafFile caf = new _CALBEZA_CafFile(Make(_Folder, "tone.caf", "ffmpeg", "-loglevel error -i tone.wav -f caf -c:a pcm_s16be tone.caf"));
+            string pathname = Make(_Folder, "tone.caf", "ffmpeg", "-loglevel error -i tone.wav -f caf -c:a pcm_s16be tone.caf");
+            _CALBEZA_CafFile caf;
+            using (File.Open(pathname, FileMode.Open, FileAccess.Read, FileShare.Read))
+                caf = new _CALBEZA_CafFile(pathname);
 
             Assert.True(caf.Valid);
             Assert.Equal("8000", caf.Metadata["Sample Rate"]);
@@ -110,7 +116,9 @@ namespace Tests
             Put(dss, 798, "Call back");
             File.WriteAllBytes(_Folder + "/a.dss", dss);
 
-            _CALBEZA_DssFile file = new _CALBEZA_DssFile(_Folder + "/a.dss");
+            _CALBEZA_DssFile file;
+            using (File.Open(_Folder + "/a.dss", FileMode.Open, FileAccess.Read, FileShare.Read))
+                file = new _CALBEZA_DssFile(_Folder + "/a.dss");
             Assert.True(file.Valid && file.IsDss && !file.IsDs2);
             Assert.Equal(new object[] { _CALBEZA_DssFile.DssType.Olympus, "AUTHOR1", 42, "LETTER", 3, true, "Call back", 90.0, "00:01:30" },
                 new object[] { file.Type, file.Id, file.JobNumber, file.WorkType, file.Priority, file.PriorityFlag, file.Comment, file.LengthSecs, file.LengthStr });
@@ -142,7 +150,7 @@ namespace Tests
         [Fact]
         public void WaveFileReadsChunksFormatAndSamples()
         {
-            foreach (string format in new[] { "-c 2 -b 16", "-c 1 -e floating-point -b 32", "-c 1 -e floating-point -b 64" })
+            foreach (string format in new[] { "-c 2 -b 16", "-c 1 -e floating-point -b 32", "-c 1 -e signed-integer -b 32 -t wavpcm", "-c 1 -e floating-point -b 64" })
             {
                 _CALBEZA_WaveFile wave = new _CALBEZA_WaveFile(Tone(_Folder, "tone.wav", format));
                 float[] left, right;
@@ -157,6 +165,15 @@ namespace Tests
 
             float[] l, r;
             Assert.False(new _CALBEZA_WaveFile(Tone(_Folder, "eight.wav", "-c 1 -b 8")).GetData(out l, out r));
+            // an odd-length chunk and its pad byte before the data; a data chunk cut short by a byte
+            byte[] wav = File.ReadAllBytes(Tone(_Folder, "tone.wav"));
+            byte[] odd = wav.Take(36).Concat(Encoding.ASCII.GetBytes("note\x03\0\0\0abc\0")).Concat(wav.Skip(36)).ToArray();
+            File.WriteAllBytes(_Folder + "/odd.wav", odd.Take(odd.Length - 1).ToArray());
+            Assert.True(new _CALBEZA_WaveFile(_Folder + "/odd.wav").GetData(out l, out r));
+            Assert.Equal(7999, l.Length);
+            wav[34] = 0;    // bits per sample
+            File.WriteAllBytes(_Folder + "/zero.wav", wav);
+            Assert.False(new _CALBEZA_WaveFile(_Folder + "/zero.wav").GetData(out l, out r));
             File.WriteAllText(_Folder + "/short.wav", "RIFF");
             Assert.False(new _CALBEZA_WaveFile(_Folder + "/short.wav").Valid);
             Assert.False(new _CALBEZA_WaveFile(Make(_Folder, "tone.aiff", "sox", "tone.wav tone.aiff")).Valid);
@@ -166,15 +183,15 @@ namespace Tests
         public void DictaphoneWaveFileReadsTheDeedChunkAndWritesWithoutIt()
         {
             byte[] wav = File.ReadAllBytes(Tone(_Folder, "tone.wav"));
-            byte[] deed = Encoding.ASCII.GetBytes("DEED\0\0\0\0AuthorId=JD\r\nWorkType=Memo\r\n");
-            BitConverter.GetBytes(deed.Length - 8).CopyTo(deed, 4);
+            byte[] deed = Encoding.ASCII.GetBytes("DEED\0\0\0\0AuthorId=JDX\r\nWorkType=Memo\r\n\0");   // odd length, then its pad byte
+            BitConverter.GetBytes(deed.Length - 9).CopyTo(deed, 4);
             byte[] withDeed = wav.Take(36).Concat(deed).Concat(wav.Skip(36)).ToArray();
             BitConverter.GetBytes(withDeed.Length - 8).CopyTo(withDeed, 4);
             File.WriteAllBytes(_Folder + "/deed.wav", withDeed);
 
             _CALBEZA_DictaphoneWaveFile file = new _CALBEZA_DictaphoneWaveFile(_Folder + "/deed.wav");
             Assert.True(file.Valid);
-            Assert.Equal("JD", file.GetMetaData("AuthorId"));
+            Assert.Equal("JDX", file.GetMetaData("AuthorId"));
             Assert.Equal("Memo", file.GetMetaData("WorkType"));
             Assert.Equal("", file.GetMetaData("Missing"));
 
@@ -183,6 +200,8 @@ namespace Tests
             Assert.Equal(_CALBEZA.Result.OK, file.Write(_Folder + "/deed.wav", _Folder + "/copy.wav", false));
             Assert.True(new _CALBEZA_DictaphoneWaveFile(_Folder + "/copy.wav").Valid);
             Assert.False(new _CALBEZA_DictaphoneWaveFile(_Folder + "/plain.wav").Valid);
+            Assert.Equal(_CALBEZA.Result.OK, new _CALBEZA_DictaphoneWaveFile(_Folder + "/plain.wav").Write(_Folder + "/plain.wav", _Folder + "/plain2.wav"));
+            Assert.Equal(wav, File.ReadAllBytes(_Folder + "/plain2.wav"));
             Assert.Equal(_CALBEZA.Result.Exception, file.Write(_Folder + "/none.wav", _Folder + "/x.wav", false));
         }
     }

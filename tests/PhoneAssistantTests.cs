@@ -132,10 +132,20 @@ namespace Tests
             _calbezaUser user = Stub.NewUser("7201");
             user.AuthorSaveFolder = _Folder + "/saved";
             Stub.Insert(user);
+            user = Stub.NewUser("7202");
+            user.AuthorSaveFolder = _Folder + "/saved2";
+            user.DescriptorType = "DWx";
+            Stub.Insert(user);
+            Directory.CreateDirectory(_Folder + "/prompts/en");
+            File.WriteAllBytes(_Folder + "/prompts/en/saved.wav", new byte[40000]);
             Synway synway = StartCard(
+                // saving with nothing recorded fails inside the call, which still ends on the line
+                "0: +700 7201# +700 1234# +700 0\n" +
                 "0: +700 9999# +700 1234# +700 hangup\n" +
-                "0: +700 7201# +700 1234# +900 3 +1500 hangup\n");
-            bool saved = WaitFor(() => Directory.Exists(_Folder + "/saved") && Directory.GetFiles(_Folder + "/saved").Length == 2);
+                "0: +700 7201# +700 1234# +900 3 +1500 hangup\n" +
+                // a hang-up during the "saved" prompt
+                "0: +700 7202# +700 1234# +900 3 +1500 0 +600 hangup\n");
+            bool saved = WaitFor(() => Directory.Exists(_Folder + "/saved2") && Directory.GetFiles(_Folder + "/saved").Length == 2 && Directory.GetFiles(_Folder + "/saved2").Length == 2);
             Thread.Sleep(1000);
             Stop(synway);
 
@@ -145,6 +155,58 @@ namespace Tests
             string log = string.Join("\n", Directory.GetFiles(_Folder + "/log", "Synway_Call*").Select(File.ReadAllText));
             Assert.Contains("Authentication: Invalid ID!", log);
             Assert.Contains("Record stopping due to HANGUP.", log);
+            Assert.Contains("Play Prompt List terminated by remote hangup.", log);
+            Assert.DoesNotContain("Exception moving files", log);
+        }
+
+        [Fact]
+        public void TwoPortsRecordAtTheSameTimeIntoTheirOwnDictations()
+        {
+            foreach (string id in new[] { "7401", "7402" })
+            {
+                _calbezaUser user = Stub.NewUser(id);
+                user.AuthorSaveFolder = _Folder + "/saved" + id;
+                Stub.Insert(user);
+            }
+            Synway synway = StartCard(
+                "0: +700 7401# +700 1234# +900 3 +3000 0\n" +
+                "1: +700 7402# +700 1234# +2400 3 +3000 0\n");
+            bool saved = WaitFor(() => new[] { "7401", "7402" }.All(id => Directory.Exists(_Folder + "/saved" + id) && Directory.GetFiles(_Folder + "/saved" + id).Length == 2));
+            Thread.Sleep(1000);
+            Stop(synway);
+
+            Assert.True(saved);
+            foreach (string id in new[] { "7401", "7402" })
+            {
+                string wav = Directory.GetFiles(_Folder + "/saved" + id, "*.wav").Single();
+                Assert.InRange(new FileInfo(wav).Length - 58, 20000, 28000);
+                Assert.Equal(id, new _CALBEZA_Descriptor(wav + ".xml").Author.Id);
+            }
+        }
+
+        [Fact]
+        public void SaveAndNewStartsAnotherDictationAndAKeyStopsThePlayback()
+        {
+            _calbezaUser user = Stub.NewUser("7501");
+            user.AuthorSaveFolder = _Folder + "/saved";
+            user.ToneMapName = "SaveAndNew" + Guid.NewGuid().ToString("N");
+            Stub.Insert(user);
+            Directory.CreateDirectory(Db.Folder + "/LanvoDex");
+            string toneMapFile = Db.Folder + "/LanvoDex/" + user.ToneMapName + ".json";
+            File.WriteAllText(toneMapFile, "{\"ToneMap\":{\"Main\":{\"T0\":\"SaveAndHangup\",\"T2\":\"Play\",\"T3\":\"Record\",\"T5\":\"SaveAndNew\",\"T7\":\"GotoStart\"}}}");
+            Synway synway = StartCard(
+                // record 5 s, play it from the start and stop at 0.5 s by recording 1 s there; save and
+                // start a new dictation of 1.5 s
+                "0: +700 7501# +700 1234# +900 3 +5000 7 +700 2 +500 3 +1000 5 +1500 3 +1500 0\n");
+            bool saved = WaitFor(() => Directory.Exists(_Folder + "/saved") && Directory.GetFiles(_Folder + "/saved").Length == 4);
+            Thread.Sleep(1000);
+            Stop(synway);
+            File.Delete(toneMapFile);
+
+            Assert.True(saved);
+            string[] wavs = Directory.GetFiles(_Folder + "/saved", "*.wav").OrderBy(f => f).ToArray();
+            Assert.InRange(new FileInfo(wavs[0]).Length - 58, 9000, 16000);
+            Assert.InRange(new FileInfo(wavs[1]).Length - 58, 9000, 16000);
         }
 
         [Fact]
@@ -159,6 +221,8 @@ namespace Tests
             Assert.Equal(-1, synway.Start());
             Assert.Equal("Hardware Initialization Failed: <Is Synway installed?>", synway.LastErrorStr);
             Assert.False(synway.SynwayLoaded);
+            Assert.NotEqual(0, synway.Play(""));
+            Assert.StartsWith("Play Failed", synway.LastErrorStr);
         }
 
         [Fact]

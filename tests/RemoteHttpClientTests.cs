@@ -35,6 +35,7 @@ namespace Tests
                         answer["b"] = context.Request.QueryString["b"];
                         answer["type"] = context.Request.ContentType;
                         answer["body"] = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                        answer["form"] = Uri.UnescapeDataString(((string)answer["body"]).Replace('+', ' '));
                         byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString());
                         context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                         context.Response.Close();
@@ -44,7 +45,7 @@ namespace Tests
         }
 
         private readonly EchoServer _Server;
-        private readonly NameValueCollection _Fields = new NameValueCollection { { "a", "1" }, { "b", "two" } };
+        private readonly NameValueCollection _Fields = new NameValueCollection { { "a", "1" }, { "b", "two & Zoë" } };
 
         public RemoteHttpClientTests(EchoServer server)
         {
@@ -62,7 +63,7 @@ namespace Tests
             Assert.Equal("POST", (string)echo["method"]);
             string boundary = ((string)echo["type"]).Replace("multipart/form-data; boundary=", "");
             Assert.Equal("\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"a\";\r\n\r\n1"
-                + "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"b\";\r\n\r\ntwo"
+                + "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"b\";\r\n\r\ntwo & Zoë"
                 + "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + file + "\"\r\n"
                 + "Content-Type: application/octet-stream\r\n\r\nwave data"
                 + "\r\n--" + boundary + "--", (string)echo["body"]);
@@ -72,11 +73,11 @@ namespace Tests
         public void PostSendsAFormAndGetSendsAQuery()
         {
             JObject posted = JObject.Parse(RemoteHttpClient.PostToRemoteUrl(_Server.Url, _Fields));
-            Assert.Equal(new[] { "POST", "application/x-www-form-urlencoded", "a=1&b=two" },
-                new[] { (string)posted["method"], (string)posted["type"], (string)posted["body"] });
+            Assert.Equal(new[] { "POST", "application/x-www-form-urlencoded", "a=1&b=two & Zoë" },
+                new[] { (string)posted["method"], (string)posted["type"], (string)posted["form"] });
 
             JObject got = JObject.Parse(RemoteHttpClient.GetFromRemoteUrl(_Server.Url, _Fields));
-            Assert.Equal(new[] { "GET", "1", "two" }, new[] { (string)got["method"], (string)got["a"], (string)got["b"] });
+            Assert.Equal(new[] { "GET", "1", "two & Zoë" }, new[] { (string)got["method"], (string)got["a"], (string)got["b"] });
         }
 
         [Fact]

@@ -97,6 +97,7 @@ namespace Tests
         {
             Db.Execute("insert into tblSettings (appCode,user,key,value,type) values (10,'DEFAULT','Level','High','Enum [Low,High]')");
             Db.Execute("insert into tblSettings (appCode,user,key,value,type) values (10,'DEFAULT','Hide','True','Boolean')");
+            Db.Execute("insert into tblSettings (appCode,user,key,value,type) values (10,'DEFAULT','Mode','Mid','Enum []')");
             SM.Form1 form = Open();
 
             string[] shown = null;
@@ -114,11 +115,15 @@ namespace Tests
                 values.SelectedIndex = 1;
             });
             Assert.Equal(new[] { "True", "True" }, shown);
+            // an empty list leaves the value as it is
+            EditRow(form, "Mode", dialog => shown = new[] { Ui.Find<ComboBox>(dialog, "comboBoxEnum").Text });
+            Assert.Equal(new[] { "Mid" }, shown);
             string[][] rows = Rows(form);
             Ui.Run(() => form.Close());
 
             Assert.Contains(rows, r => r[3] == "Level" && r[4] == "Enum [Low,High]" && r[6] == "Low");
             Assert.Contains(rows, r => r[3] == "Hide" && r[4] == "Boolean" && r[6] == "False");
+            Assert.Contains(rows, r => r[3] == "Mode" && r[6] == "Mid");
         }
 
         [Fact]

@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using _CALBEZA_Software;
 using Xunit;
 
@@ -15,6 +19,7 @@ namespace Tests
             user.AuthorSaveFolder = @"c:\Dictation ""Saved""";
             user.MetadataList = "3,4";
             int id = Stub.Insert(user);
+            Assert.Equal(@"c:\Dictation ""Saved""", user.AuthorSaveFolder);
 
             _calbezaUser read = new _calbezaUser();
             Assert.Equal(_CALBEZA.Result.OK, system.GetUser(id, ref read));
@@ -25,6 +30,7 @@ namespace Tests
             Assert.Equal(id, byUserId.Id);
 
             read.LastName = "Roe";
+            read.TranSaveFolder = null;
             Assert.Equal(_CALBEZA.Result.OK, system.UpdateUser(read));
             Assert.Equal(_CALBEZA.Result.OK, system.GetUser(id, ref read));
             Assert.Equal("Roe", read.LastName);
@@ -53,6 +59,33 @@ namespace Tests
             List<_calbezaUser> users = new List<_calbezaUser>();
             Assert.Equal(_CALBEZA.Result.Error, system.GetUsers("", "", ref users));
             Assert.NotEqual("OK", system.LastErrorStr);
+            Assert.Equal("", system.GetApiVersion());
+            Assert.Equal(_CALBEZA.Result.Exception, system.GetMetadataById(1, ref metadata));
+
+            // a server whose replies are not JSON
+            HttpListener listener = new HttpListener();
+            system.Server = "http://localhost:" + LoopbackServer.FreePort();
+            listener.Prefixes.Add(system.Server + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.OutputStream.Write(Encoding.ASCII.GetBytes("busy"), 0, 4);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            List<_calbezaMetadata> list = new List<_calbezaMetadata>();
+            user = Stub.NewUser("5003");
+            _CALBEZA.Result[] results = { system.GetUsers("", "", ref users), system.UpdateUser(user), system.InsertUser(user), system.DeleteUser(1),
+                system.GetMetadata("", "", ref list), system.GetMetadataById(1, ref metadata), system.UpdateMetadata(metadata), system.InsertMetadata(metadata), system.DeleteMetadata(1) };
+            listener.Stop();
+            Assert.All(results, result => Assert.Equal(_CALBEZA.Result.Exception, result));
         }
 
         [Fact]
@@ -78,7 +111,9 @@ namespace Tests
             metadata.Value = "?";
             metadata.AllowedValues = "10,20";
             metadata.MappedFieldName = "Dwx:Field1|Philips:Department";
+            metadata.Mask = @"\d\d";
             Assert.Equal(_CALBEZA.Result.OK, system.InsertMetadata(metadata));
+            Assert.Equal(@"\d\d", metadata.Mask);
 
             List<_calbezaMetadata> list = new List<_calbezaMetadata>();
             system.GetMetadata("", "", ref list);
@@ -89,6 +124,7 @@ namespace Tests
             Assert.Equal("Department", read.MappedFieldNameFor("Philips"));
 
             read.AllowedValues = "30";
+            read.Mask = null;
             Assert.Equal(_CALBEZA.Result.OK, system.UpdateMetadata(read));
             list.Clear();
             system.GetMetadata("Id=" + id, "", ref list);

@@ -105,6 +105,33 @@ namespace Tests
         }
 
         [Fact]
+        public void EditLoadsTheUserFromTheServerTheSettingNames()
+        {
+            using (LoopbackServer other = new LoopbackServer("mono", "\"" + System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "SystemServer.exe") + "\" http://localhost:{0}/"))
+            {
+                // The user gets the id of another user on the default server.
+                int id = Stub.Insert(Stub.NewUser("6100"));
+                _CALBEZA_System system = Stub.Client();
+                system.Server = "http://localhost:" + other.Port;
+                for (int i = 1; i < id; i++)
+                    system.InsertUser(Stub.NewUser("x" + i));
+                system.InsertUser(Stub.NewUser("6101", "8642"));
+                new _CALBEZA().SetStringSetting(17, "", "SystemServer", system.Server);
+                Form1 form = Open();
+                string loaded = null;
+                Ui.Answer("FormEditUser", dialog =>
+                {
+                    loaded = Ui.Find<TextBox>(dialog, "textBoxUserId").Text + "|" + Ui.Find<TextBox>(dialog, "textBoxPin").Text;
+                    Ui.Find<Button>(dialog, "buttonCancel").PerformClick();
+                });
+                Press(form, "Edit", "6101");
+                Ui.Run(() => form.Close());
+
+                Assert.Equal("6101|8642", loaded);
+            }
+        }
+
+        [Fact]
         public void DeleteRemovesTheUserAfterYes()
         {
             int id = Stub.Insert(Stub.NewUser("6004"));

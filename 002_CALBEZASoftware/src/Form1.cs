@@ -257,7 +257,7 @@ namespace _CALBEZA_Software
                                 // If the type is Password, set up the display value (the value the user will see in the ListView).
                                 if (type == "Password")
                                 {
-                                    displayVal = _PwdChars.Substring(0, origVal.Length);  // Make the value the same lnegth as the user's, but all asterisks.
+                                    displayVal = _PwdChars.Substring(0, Math.Min(origVal.Length, _PwdChars.Length));  // Make the value the same lnegth as the user's, but all asterisks.
                                 }
 
                                 ListViewItem item = new ListViewItem(new String[] { appStr, Convert.ToString(reader["user"]), Convert.ToString(reader["id"]), Convert.ToString(reader["key"]), type, origVal, displayVal });
@@ -325,7 +325,7 @@ namespace _CALBEZA_Software
 
                     string values = type.Substring(brac_start + 1, brac_end - brac_start - 1);
 
-                    frmEdit.AllowedValues = values.Split(new char[] {','});
+                    frmEdit.AllowedValues = values.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
                 }
                 catch (Exception) { } // Ignore. Not required so do nothing.
 

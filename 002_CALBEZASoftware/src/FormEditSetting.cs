@@ -123,7 +123,7 @@ namespace _CALBEZA_Software
                     // The allowed values replace the designer's True/False items, and the match is
                     // case-insensitive. Without a list, the editable combo just shows Value as
                     // text.
-                    if (AllowedValues != null)
+                    if ((AllowedValues != null) && (AllowedValues.Length > 0))
                     {
                         comboBoxEnum.Items.Clear();
                         i = 0; count = 0;

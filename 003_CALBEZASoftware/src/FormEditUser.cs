@@ -29,10 +29,17 @@ namespace _CALBEZA_Software
             if (Editing)
             {
                 _CALBEZA_System System = new _CALBEZA_System(0);
-                // On failure the form still opens and shows whatever User holds.
+                // The record is read from the server that OK saves to.
+                if (SetupInfo != null)
+                {
+                    System.Server = SetupInfo.SystemServer;
+                }
+                // On failure the form still opens and shows whatever User holds, but OK is off so
+                // that it cannot overwrite the stored record.
                 if (System.GetUser(Id, ref User) != _CALBEZA.Result.OK)
                 {
                     MessageBox.Show("Error getting record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    buttonOk.Enabled = false;
                 }
                 this.Text = "Edit User";
             }

@@ -78,7 +78,7 @@ namespace _CALBEZA_Software {
 			}
 			catch (Exception ex) {
 				string tReturn;
-				tReturn = "{\"status\":-10, \"statusstr\":\"" + ex.Message + "\", \"infostr\":\"\"}";
+				tReturn = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 				return tReturn;
 			}
 		}
@@ -88,11 +88,10 @@ namespace _CALBEZA_Software {
 			try {
 				using (var wb = new System.Net.WebClient()) {
 					var response = wb.UploadValues(url, "POST", formFields);
-					// Non-ASCII bytes in the reply become '?'.
-					output = System.Text.Encoding.ASCII.GetString(response);
+					output = System.Text.Encoding.UTF8.GetString(response);
 				}
 			} catch (Exception ex) {
-				var toutput = "{\"status\":-10, \"statusstr\":\"" + ex.Message + "\", \"infostr\":\"\"}";
+				var toutput = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 				return toutput;
 			}
 
@@ -111,7 +110,7 @@ namespace _CALBEZA_Software {
 					if (lReqPostData.Length > 0) {
 						lReqPostData += "&";
 					}
-					lReqPostData += key + "=" + formFields[key];
+					lReqPostData += Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(formFields[key]);
 				}
 			}
 
@@ -128,7 +127,7 @@ namespace _CALBEZA_Software {
 				}
 			}catch (Exception ex) {
 				string tReturn;
-				tReturn = "{\"status\":-10, \"statusstr\":\"" + ex.Message + "\", \"infostr\":\"\"}";
+				tReturn = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 				return tReturn;
 			}
 		}

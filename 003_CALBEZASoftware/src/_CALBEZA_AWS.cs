@@ -32,7 +32,7 @@ namespace _CALBEZA_Software
           case "APNortheast2": _EndPoint = Amazon.RegionEndpoint.APNortheast2; break;
           case "APSouth1": _EndPoint = Amazon.RegionEndpoint.APSouth1; break;
           case "APSoutheast1": _EndPoint = Amazon.RegionEndpoint.APSoutheast1; break;
-          case "ApSoutheast2": _EndPoint = Amazon.RegionEndpoint.APSoutheast2; break;
+          case "APSoutheast2": _EndPoint = Amazon.RegionEndpoint.APSoutheast2; break;
           case "CACentral1": _EndPoint = Amazon.RegionEndpoint.CACentral1; break;
           case "CNNorth1": _EndPoint = Amazon.RegionEndpoint.CNNorth1; break;
 
@@ -118,12 +118,12 @@ namespace _CALBEZA_Software
       TransferUtilityUploadRequest request = new TransferUtilityUploadRequest();
 
       if (subDir == "" || subDir == null)
-        request.BucketName = bucket;
+        request.Key = filename;
 
       else
-        request.BucketName = bucket + "/" + subDir;
+        request.Key = subDir + "/" + filename;
 
-      request.Key = filename;
+      request.BucketName = bucket;
       request.FilePath = sourcePathname;
 
       try

@@ -232,7 +232,7 @@ namespace _CALBEZA_Software
 
     public void RepositionToSecs(int secs)
     {
-      if (waveOutDevice == null)
+      if (waveOutDevice == null || MainOutputStream == null)
         return;
 
       bool wasPlaying = false;

@@ -56,8 +56,8 @@ namespace _CALBEZA_Software
         {
           // We are adding to an already existing file
           FileInfo fi = new FileInfo(Pathname);
-          totalLength = (uint)fi.Length;
-          dataLength = totalLength - (uint)_HdrLength;
+          totalLength = (uint)fi.Length - 8;
+          dataLength = (uint)fi.Length - (uint)_HdrLength;
           binaryWriter = new BinaryWriter(new FileStream(Pathname, FileMode.Open, FileAccess.ReadWrite));
         }
         else
@@ -144,13 +144,14 @@ namespace _CALBEZA_Software
 
       using (FileStream fs = new FileStream(Pathname, FileMode.Open, FileAccess.ReadWrite))
       {
-        long bytesPosition = (long)(secs *  (decimal)_AvgBytesPerSecond);
-        long words = bytesPosition % _BlockAlign;
+        WaveFormat format = new WaveFormat(SamplingRate, Bits, Channels);
+        long bytesPosition = (long)(secs *  (decimal)format.AverageBytesPerSecond);
+        long words = bytesPosition % format.BlockAlign;
         bytesPosition -= words;
 
         fs.SetLength(((long)_HdrLength + bytesPosition));
 
-        totalLength = (uint)_HdrLength + (uint)bytesPosition;
+        totalLength = (uint)_HdrLength + (uint)bytesPosition - 8;
 
         fs.Seek(4, SeekOrigin.Begin);
         fs.Write(GetBytesUInt32(totalLength), 0, 4);

@@ -93,7 +93,7 @@ namespace _CALBEZA_Software {
 
             FileStream reader;
             try {
-                reader = new FileStream(_Pathname, FileMode.Open);
+                reader = new FileStream(_Pathname, FileMode.Open, FileAccess.Read);
                 _FileLength = (int)reader.Length;
             } catch (Exception) {
                 // the file likely doesn't exist or has some other read problem.

@@ -50,7 +50,7 @@ namespace _CALBEZA_Software {
                             var parts = lineStr.Split(new char[] { ',' });
                             if (parts.Length >= 3) {
                                 list.Add(new CorrectionSubstitution(parts[0], parts[1],
-                                    (((parts[2][0] == 'T') || (parts[2][0] == 't')) ? true : false)));
+                                    (((parts[2].Length > 0) && ((parts[2][0] == 'T') || (parts[2][0] == 't'))) ? true : false)));
                             } else if (parts.Length == 2) {
                                 list.Add(new CorrectionSubstitution(parts[0], parts[1]));
                             }
@@ -79,11 +79,16 @@ namespace _CALBEZA_Software {
             // carry out substitutions
             String s = originalText;
             for (Int32 i = 0; i < list.Count; ++i) {
-                s = Regex.Replace(s, list[i].OldStr, (Match match) => {
-                    this._SubstitutionCount += 1;
-                    var ans = match.Result(list[i].NewStr);
-                    return ans;
-                }, (list[i].CaseMatters? RegexOptions.None : RegexOptions.IgnoreCase));
+                try {
+                    s = Regex.Replace(s, list[i].OldStr, (Match match) => {
+                        this._SubstitutionCount += 1;
+                        var ans = match.Result(list[i].NewStr);
+                        return ans;
+                    }, (list[i].CaseMatters? RegexOptions.None : RegexOptions.IgnoreCase));
+                } catch (ArgumentException x) { // not a valid pattern: skipped
+                    this.LastStatus = -10;
+                    this.LastStatusStr = x.Message;
+                }
             }
 
             return s;

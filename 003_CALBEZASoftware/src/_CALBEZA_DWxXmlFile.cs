@@ -457,6 +457,16 @@ namespace _CALBEZA_Software
                     stage = 2;
                     return (_CALBEZA_Statuses.Suspended);
 
+                case 230:  // Post - Process
+                    stage = 0;
+                    return (_CALBEZA_Statuses.PostProcess);
+                case 250:  // Complete
+                    stage = 0;
+                    return (_CALBEZA_Statuses.Complete);
+                case 255:  // Archived
+                    stage = 0;
+                    return (_CALBEZA_Statuses.Archived);
+
                 default:
                     stage = 0;
                     return (_CALBEZA_Statuses.Available);

@@ -24,6 +24,7 @@ namespace _CALBEZA_Software {
             }
 
             set {
+                FirstName = "";
                 if (value.Contains(",")) {
                     var parts = value.Split(new char[] { ',' } );
                     if (parts.Length == 2) {
@@ -95,7 +96,7 @@ namespace _CALBEZA_Software {
         public string MappedFieldName = "";
 
         public string MappedFieldNameFor(string thirdPartyIdentifier) {
-            if (MappedFieldName.Contains(":") && !MappedFieldName.Contains("|")) {
+            if (!MappedFieldName.Contains(":") && !MappedFieldName.Contains("|")) {
                 return MappedFieldName;
             }
             var s = "";

@@ -284,7 +284,7 @@ namespace _CALBEZA_Software
 			this.StatusStage = stage;
 			WriteXml("");
 
-			return Result.OK;
+			return LastError;
 		}
 
 		/// <summary>
@@ -298,6 +298,7 @@ namespace _CALBEZA_Software
 
 			LastErrorStr = "OK";
 			LastError = Result.OK;
+			_CALBEZA_XmlHelper x = new _CALBEZA_XmlHelper();
 			try
 			{
 				using (FileStream fs = new FileStream(pathname, FileMode.Create, FileAccess.Write, FileShare.Read))
@@ -307,51 +308,51 @@ namespace _CALBEZA_Software
 						// Initial node
 						WriteLine(sw, "<?xml version=\"1.0\" encoding=\"utf-8\"?>");
 						WriteLine(sw, "<" + RootNodeName + ">");
-						WriteLine(sw, "  <" + AppNodeName + " Version=\"" + Ver + "\">");
+						WriteLine(sw, "  <" + AppNodeName + " Version=\"" + x.DoXmlSubstitutions(Ver) + "\">");
 
 						// Write workflow info
 						if(Filename.Length == 0) Filename = Path.GetFileNameWithoutExtension(Pathname);
-						WriteLine(sw, "    <Filename>" + Filename + "</Filename>");
-						WriteLine(sw, "    <Encryption Type=\"" + EncryptionType.ToString() + "\" KeyId=\"" + EncryptionKeyId + "\" />");
-						WriteLine(sw, "    <JobNbr>" + JobNumber + "</JobNbr>");
-						WriteLine(sw, "    <Type OffsetMs=\"" + TypeOffsetMs.ToString() + "\" From=\"" + TypeOffsetFrom + "\">" + Type.ToString() + "</Type>");
-						WriteLine(sw, "    <Status Stage=\"" + StatusStage.ToString() + "\" Id=\"" + StatusId + "\">" + StatusEnum.ToString() + "</Status>");
-						WriteLine(sw, "    <Author Id=\"" + Author.Id + "\">" + Author.Name + "</Author>");
+						WriteLine(sw, "    <Filename>" + x.DoXmlSubstitutions(Filename) + "</Filename>");
+						WriteLine(sw, "    <Encryption Type=\"" + EncryptionType.ToString() + "\" KeyId=\"" + x.DoXmlSubstitutions(EncryptionKeyId) + "\" />");
+						WriteLine(sw, "    <JobNbr>" + x.DoXmlSubstitutions(JobNumber) + "</JobNbr>");
+						WriteLine(sw, "    <Type OffsetMs=\"" + TypeOffsetMs.ToString() + "\" From=\"" + x.DoXmlSubstitutions(TypeOffsetFrom) + "\">" + Type.ToString() + "</Type>");
+						WriteLine(sw, "    <Status Stage=\"" + StatusStage.ToString() + "\" Id=\"" + x.DoXmlSubstitutions(StatusId) + "\">" + StatusEnum.ToString() + "</Status>");
+						WriteLine(sw, "    <Author Id=\"" + x.DoXmlSubstitutions(Author.Id) + "\">" + x.DoXmlSubstitutions(Author.Name) + "</Author>");
 						WriteLine(sw, "    <LengthBytes>" + LengthBytes.ToString() + "</LengthBytes>");
 						WriteLine(sw, "    <LengthMs>" + LengthMs.ToString() + "</LengthMs>");
 						WriteLine(sw, "    <StartDate>" + StartDate.ToString("yyyy-MM-dd HH:mm:ss") + "</StartDate>");
 						WriteLine(sw, "    <EndDate>" + EndDate.ToString("yyyy-MM-dd HH:mm:ss") + "</EndDate>");
-						WriteLine(sw, "    <CallHistory>" + CallHistory + "</CallHistory>");
+						WriteLine(sw, "    <CallHistory>" + x.DoXmlSubstitutions(CallHistory) + "</CallHistory>");
 						WriteLine(sw, "    <Comments>");
 						foreach(_CALBEZA_Comment _CALBEZA_Comment in CommentList)
 						{
-							WriteLine(sw, "      <Comment UserId=\"" + _CALBEZA_Comment.Id + "\"><![CDATA[" + _CALBEZA_Comment.Comment + "]]></Comment>");
+							WriteLine(sw, "      <Comment UserId=\"" + x.DoXmlSubstitutions(_CALBEZA_Comment.Id) + "\"><![CDATA[" + _CALBEZA_Comment.Comment + "]]></Comment>");
 						}
 						WriteLine(sw, "    </Comments>");
-						WriteLine(sw, "    <MD5 Signor=\"" + SignorId + "\">" + MD5 + "</MD5>");
+						WriteLine(sw, "    <MD5 Signor=\"" + x.DoXmlSubstitutions(SignorId) + "\">" + x.DoXmlSubstitutions(MD5) + "</MD5>");
 						WriteLine(sw, "    <Priority Min=\"" + PriorityMin.ToString() + "\" Max=\"" + PriorityMax.ToString() + "\">" + Priority.ToString() + "</Priority>");
 						WriteLine(sw, "    <MetaData>");
 						foreach (_CALBEZA_Metadata md in MetaDataList)
 						{
-							WriteLine(sw, "      <MetaData Name=\"" + md.Name + "\"><![CDATA[" + md.Value + "]]></MetaData>");
+							WriteLine(sw, "      <MetaData Name=\"" + x.DoXmlSubstitutions(md.Name) + "\"><![CDATA[" + md.Value + "]]></MetaData>");
 						}
 						WriteLine(sw, "    </MetaData>");
 
-						WriteLine(sw, "    <OriginattingSource>" + OriginattingSource + "</OriginattingSource>");
+						WriteLine(sw, "    <OriginattingSource>" + x.DoXmlSubstitutions(OriginattingSource) + "</OriginattingSource>");
 
-						WriteLine(sw, "    <Transcription Stage=\"" + Transcriptionist.Stage.ToString() + "\" UserId=\"" + Transcriptionist.Id + "\">");
+						WriteLine(sw, "    <Transcription Stage=\"" + Transcriptionist.Stage.ToString() + "\" UserId=\"" + x.DoXmlSubstitutions(Transcriptionist.Id) + "\">");
 						WriteLine(sw, "      <PositionMs>" + Transcriptionist.PositionMs.ToString() + "</PositionMs>");
 						WriteLine(sw, "    </Transcription>");
 						WriteLine(sw, "    <Indeces>");
 						foreach(_CALBEZA_Index _CALBEZA_Index in IndexList)
 						{
-							WriteLine(sw, "      <Index OffsetMs=\"" + _CALBEZA_Index.OffsetMs.ToString() + "\" Type=\"" + _CALBEZA_Index.Type + "\" UserId=\"" + _CALBEZA_Index.UserId + "\"><![CDATA[" + _CALBEZA_Index.Note + "]]></Index>");
+							WriteLine(sw, "      <Index OffsetMs=\"" + _CALBEZA_Index.OffsetMs.ToString() + "\" Type=\"" + x.DoXmlSubstitutions(_CALBEZA_Index.Type) + "\" UserId=\"" + x.DoXmlSubstitutions(_CALBEZA_Index.UserId) + "\"><![CDATA[" + _CALBEZA_Index.Note + "]]></Index>");
 						}
 						WriteLine(sw, "    </Indeces>");
 						WriteLine(sw, "    <Attachments>");
 						foreach (string attachment in AttachmentList)
 						{
-							WriteLine(sw, "      <Attachment>" + attachment + "</Attachment>");
+							WriteLine(sw, "      <Attachment>" + x.DoXmlSubstitutions(attachment) + "</Attachment>");
 						}
 						WriteLine(sw, "    </Attachments>");
 						// Terminate final nodes

@@ -106,7 +106,7 @@ namespace _CALBEZA_Software
         {
             this.LastError = _CALBEZA.Result.OK;
             this.LastErrorStr = "OK";
-            if (removeDeedChunk == false)
+            if (removeDeedChunk == false || this.DeedChunk == null)
             {
                 try
                 {

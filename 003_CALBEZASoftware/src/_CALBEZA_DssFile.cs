@@ -184,7 +184,7 @@ namespace _CALBEZA_Software
             FileStream stream;
             try
             {
-                stream = new FileStream(this._Pathname, FileMode.Open);
+                stream = new FileStream(this._Pathname, FileMode.Open, FileAccess.Read);
                 this._FileLength = (int)stream.Length;
                 stream.Read(buffer, 0, bufSize);
                 stream.Close();
@@ -497,7 +497,7 @@ namespace _CALBEZA_Software
                 i++;
             }
 
-            FileStream ofs;
+            FileStream ofs = null;
             try
             {
                 ofs = new FileStream(this._Pathname, FileMode.Open, FileAccess.ReadWrite);
@@ -587,6 +587,11 @@ namespace _CALBEZA_Software
             {
                 this.LastError = _CALBEZA.Result.Exception;
                 this.LastErrorStr = ex.Message;
+            }
+            finally
+            {
+                if (ofs != null)
+                    ofs.Close();
             }
 
             return this.LastError;

@@ -102,7 +102,7 @@ namespace _CALBEZA_Software
             //Read
             try
             {
-                FLACFile = new FileStream(_Pathname, FileMode.Open);
+                FLACFile = new FileStream(_Pathname, FileMode.Open, FileAccess.Read);
                 // The full file size, not the part read.
                 _FileLength = (int)FLACFile.Length;
                 FLACFile.Read(data, 0, minSize);
@@ -290,12 +290,12 @@ namespace _CALBEZA_Software
                         string comment = converter.GetString(commentBytes);
 
                         // Only entries with exactly one '=' are kept. A value that itself contains
-                        // '=' is dropped, as is an entry with none. Names keep their case, and Add
-                        // throws ArgumentException if the same name appears twice.
+                        // '=' is dropped, as is an entry with none. Names keep their case, and a name
+                        // that appears twice keeps its last value.
                         string[] commentParts = comment.Split('=');
                         if (commentParts.Length == 2)
                         {
-                            VorbisComments.Add(commentParts[0], commentParts[1]);
+                            VorbisComments[commentParts[0]] = commentParts[1];
                         }
                     }
                 }

@@ -17,6 +17,9 @@ namespace _CALBEZA_Software
         {
             DateTime dt = DateTime.Now;
             long id = dt.Ticks;
+            // Two locks within the clock's resolution get the next free id.
+            while (_Locks.ContainsKey(id))
+                id++;
             string fn = pathname + ".lck";
             try
             {

@@ -56,7 +56,7 @@ namespace _CALBEZA_Software
  // Media file class
  public class _CALBEZA_MediaFile
  {
-  private string[] _SupportedExtensions = { "wav", "mp3", "wma", "ogg", "m4a", "aif", "aiff", "aifc", "mp4", "avi", "amr", "caf", "3gp", "flac", "aac", "mp4", "mov", "avi", "mpg", "mka", "au", "ac3", "flv" };
+  private string[] _SupportedExtensions = { "wav", "mp3", "wma", "ogg", "m4a", "aif", "aiff", "aifc", "mp4", "avi", "amr", "caf", "3gp", "flac", "aac", "mp4", "mov", "avi", "mpg", "mka", "au", "ac3", "flv", "dss", "ds2" };
   public string[] SupportedExtensions { get { return _SupportedExtensions; } }
   public bool IsExtensionSupported(string ext)
   {
@@ -117,7 +117,7 @@ namespace _CALBEZA_Software
 
     // Do macro replacements
     _CALBEZA f = new _CALBEZA();
-    _UtilitiesFolder = f.DoSubstitutions(s);
+    s = f.DoSubstitutions(s);
 
     // Check that folder exists
     if (System.IO.Directory.Exists(s))
@@ -166,7 +166,7 @@ namespace _CALBEZA_Software
    process.StartInfo = startInfo;
    process.Start();
    process.WaitForExit();
-   return _CALBEZA.Result.OK;
+   return process.ExitCode == 0 ? _CALBEZA.Result.OK : _CALBEZA.Result.Error;
   }
 
   private _CALBEZA.Result ConvertDssAudio(string sourcePathname, string destinationPathname, AudioConversionInfo info, string password)
@@ -205,7 +205,7 @@ namespace _CALBEZA_Software
    process.Start();
    process.WaitForExit();
 
-   return _CALBEZA.Result.OK;
+   return process.ExitCode == 0 ? _CALBEZA.Result.OK : _CALBEZA.Result.Error;
   }
 
   public _CALBEZA.Result ConvertOggToWav(string sourcePathname, string destinationPathname, AudioConversionInfo info)
@@ -239,7 +239,7 @@ namespace _CALBEZA_Software
    process.Start();
    process.WaitForExit();
 
-   return _CALBEZA.Result.OK;
+   return process.ExitCode == 0 ? _CALBEZA.Result.OK : _CALBEZA.Result.Error;
   }
 
   public _CALBEZA.Result ConvertSpxToWav(string sourcePathname, string destinationPathname, AudioConversionInfo info)
@@ -273,7 +273,7 @@ namespace _CALBEZA_Software
    process.Start();
    process.WaitForExit();
 
-   return _CALBEZA.Result.OK;
+   return process.ExitCode == 0 ? _CALBEZA.Result.OK : _CALBEZA.Result.Error;
   }
  }
 }

@@ -439,7 +439,7 @@ namespace _CALBEZA_Software
 		// Write or update the XML file.
 		public int Write(string pathname)
 		{
-			if( !Directory.Exists( Path.GetDirectoryName(pathname)) )
+			if( !Directory.Exists( Path.GetDirectoryName(Path.GetFullPath(pathname))) )
 			{
 				try
 				{

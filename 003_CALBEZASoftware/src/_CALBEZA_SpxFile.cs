@@ -36,7 +36,7 @@ namespace _CALBEZA_Software
 
             int ByteLength = 4096;
             byte[] bin = new byte[ByteLength];
-            FileStream fs;
+            FileStream fs = null;
             try
             {
                 fs = new FileStream(_Pathname, FileMode.Open, FileAccess.Read);
@@ -45,8 +45,11 @@ namespace _CALBEZA_Software
                 var cnt = fs.Read(bin, 0, ByteLength);
                 fs.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                fs?.Close();
+                LastError = Result.Exception;
+                LastErrorStr = ex.Message;
                 return;
             }
 

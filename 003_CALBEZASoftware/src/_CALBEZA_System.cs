@@ -91,14 +91,13 @@ namespace _CALBEZA_Software
         /// <returns></returns>
         public string GetApiVersion()
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(_Server + "/v1/user/version ");
-            HttpWebResponse httpResponse = (HttpWebResponse)req.GetResponse();
-            string respStr = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
-
             var r = new SimpleResult();
 
             try
             {
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(_Server + "/v1/user/version ");
+                HttpWebResponse httpResponse = (HttpWebResponse)req.GetResponse();
+                string respStr = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
                 r = Newtonsoft.Json.JsonConvert.DeserializeObject<SimpleResult>(respStr);
 
                 if (0 != r.status)
@@ -456,7 +455,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
         /// <summary>
@@ -532,7 +531,7 @@ namespace _CALBEZA_Software
         public string EscapeJsonString(string str)
         {
             // backslashes first
-            str = str.Replace("\\", "\\\\");
+            str = (str ?? "").Replace("\\", "\\\\");
             str = str.Replace("\"", "\\\"");
             return str;
         }
@@ -554,8 +553,8 @@ namespace _CALBEZA_Software
         public _CALBEZA.Result UpdateUser(_calbezaUser user)
         {
             // escape quotes and back slashes
-            user.AuthorSaveFolder = EscapeJsonString(user.AuthorSaveFolder);
-            user.TranSaveFolder = EscapeJsonString(user.TranSaveFolder);
+            string authorSaveFolder = EscapeJsonString(user.AuthorSaveFolder);
+            string tranSaveFolder = EscapeJsonString(user.TranSaveFolder);
 
             // build the post data
             string url = _Server + "/v1/user/update";
@@ -578,14 +577,14 @@ namespace _CALBEZA_Software
             postData += "\"priorityNormal\":" + user.PriorityNormal + ",";
             postData += "\"rewSecs\":" + user.RewSecs + ",";
             postData += "\"salutation\":" + JsonText(user.Salutation) + ",";
-            postData += "\"authorSaveFolder\":\"" + user.AuthorSaveFolder + "\",";
+            postData += "\"authorSaveFolder\":\"" + authorSaveFolder + "\",";
             postData += "\"authorSaveStage\":" + user.AuthorSaveStage + ",";
             postData += "\"authorSaveStatus\":" + user.AuthorSaveStatus + ",";
             postData += "\"toneMapName\":" + JsonText(user.ToneMapName) + ",";
             postData += "\"tranRoleEnabled\":" + user.TranRoleEnabled + ",";
             postData += "\"userId\":" + JsonText(user.UserId) + ",";
             postData += "\"username\":" + JsonText(user.Username) + ",";
-            postData += "\"tranSaveFolder\":\"" + user.TranSaveFolder + "\",";
+            postData += "\"tranSaveFolder\":\"" + tranSaveFolder + "\",";
             postData += "\"tranSaveStage\":" + user.TranSaveStage + ",";
             postData += "\"tranSaveStatus\":" + user.TranSaveStatus + ",";
             postData += "\"allowedStages\":" + JsonText(user.AllowedStages) + ",";
@@ -654,7 +653,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 
@@ -668,8 +667,8 @@ namespace _CALBEZA_Software
         public _CALBEZA.Result InsertUser(_calbezaUser user)
         {
             // escape quotes and back slashes
-            user.AuthorSaveFolder = EscapeJsonString(user.AuthorSaveFolder);
-            user.TranSaveFolder = EscapeJsonString(user.TranSaveFolder);
+            string authorSaveFolder = EscapeJsonString(user.AuthorSaveFolder);
+            string tranSaveFolder = EscapeJsonString(user.TranSaveFolder);
 
             // build the post data
             string url = _Server + "/v1/user/insert";
@@ -692,14 +691,14 @@ namespace _CALBEZA_Software
             postData += "\"priorityNormal\":" + user.PriorityNormal + ",";
             postData += "\"rewSecs\":" + user.RewSecs + ",";
             postData += "\"salutation\":" + JsonText(user.Salutation) + ",";
-            postData += "\"authorSaveFolder\":\"" + user.AuthorSaveFolder + "\",";
+            postData += "\"authorSaveFolder\":\"" + authorSaveFolder + "\",";
             postData += "\"authorSaveStage\":" + user.AuthorSaveStage + ",";
             postData += "\"authorSaveStatus\":" + user.AuthorSaveStatus + ",";
             postData += "\"toneMapName\":" + JsonText(user.ToneMapName) + ",";
             postData += "\"tranRoleEnabled\":" + user.TranRoleEnabled + ",";
             postData += "\"userId\":" + JsonText(user.UserId) + ",";
             postData += "\"username\":" + JsonText(user.Username) + ",";
-            postData += "\"tranSaveFolder\":\"" + user.TranSaveFolder + "\",";
+            postData += "\"tranSaveFolder\":\"" + tranSaveFolder + "\",";
             postData += "\"tranSaveStage\":" + user.TranSaveStage + ",";
             postData += "\"tranSaveStatus\":" + user.TranSaveStatus + ",";
             postData += "\"allowedStages\":" + JsonText(user.AllowedStages) + ",";
@@ -768,7 +767,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 
@@ -848,7 +847,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 
@@ -967,7 +966,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
         /// <summary>
@@ -978,14 +977,13 @@ namespace _CALBEZA_Software
         /// <returns></returns>
         public _CALBEZA.Result GetMetadataById(int id, ref _calbezaMetadata metadata)
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(_Server + "/v1/metadata/get/" + id);
-            HttpWebResponse httpResponse = (HttpWebResponse)req.GetResponse();
-            string respStr = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
-
             var r = new MetadataResult();
 
             try
             {
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(_Server + "/v1/metadata/get/" + id);
+                HttpWebResponse httpResponse = (HttpWebResponse)req.GetResponse();
+                string respStr = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
                 r = Newtonsoft.Json.JsonConvert.DeserializeObject<MetadataResult>(respStr);
 
                 if (0 != r.status)
@@ -1016,7 +1014,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
         /// <summary>
@@ -1028,24 +1026,24 @@ namespace _CALBEZA_Software
         public _CALBEZA.Result UpdateMetadata(_calbezaMetadata metadata)
         {
             // escape quotes and backslashes
-            metadata.Name = EscapeJsonString(metadata.Name);
-            metadata.Value = EscapeJsonString(metadata.Value);
-            metadata.Mask = EscapeJsonString(metadata.Mask);
-            metadata.AllowedValues = EscapeJsonString(metadata.AllowedValues);
-            metadata.MappedFieldName = EscapeJsonString(metadata.MappedFieldName);
+            string name = EscapeJsonString(metadata.Name);
+            string value = EscapeJsonString(metadata.Value);
+            string mask = EscapeJsonString(metadata.Mask);
+            string allowedValues = EscapeJsonString(metadata.AllowedValues);
+            string mappedFieldName = EscapeJsonString(metadata.MappedFieldName);
 
             // build the post data
             string url = _Server + "/v1/metadata/update";
 
             string postData = "{\"id\":" + metadata.Id + ",";
-            postData += "\"name\":\"" + metadata.Name + "\",";
-            postData += "\"value\":\"" + metadata.Value + "\",";
-            postData += "\"mask\":\"" + metadata.Mask + "\",";
-            postData += "\"allowedValues\":\"" + metadata.AllowedValues + "\",";
+            postData += "\"name\":\"" + name + "\",";
+            postData += "\"value\":\"" + value + "\",";
+            postData += "\"mask\":\"" + mask + "\",";
+            postData += "\"allowedValues\":\"" + allowedValues + "\",";
             postData += "\"minLength\":" + metadata.MinLength + ",";
             postData += "\"maxLength\":" + metadata.MaxLength + ",";
             postData += "\"require\":" + metadata.Require + ",";
-            postData += "\"mappedFieldName\":\"" + metadata.MappedFieldName + "\"";
+            postData += "\"mappedFieldName\":\"" + mappedFieldName + "\"";
             postData += "}";
 
             // set the http client headers and auth header
@@ -1110,7 +1108,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 
@@ -1123,24 +1121,24 @@ namespace _CALBEZA_Software
         public _CALBEZA.Result InsertMetadata(_calbezaMetadata metadata)
         {
             // escape quotes and backslashes
-            metadata.Name = EscapeJsonString(metadata.Name);
-            metadata.Value = EscapeJsonString(metadata.Value);
-            metadata.Mask = EscapeJsonString(metadata.Mask);
-            metadata.AllowedValues = EscapeJsonString(metadata.AllowedValues);
-            metadata.MappedFieldName = EscapeJsonString(metadata.MappedFieldName);
+            string name = EscapeJsonString(metadata.Name);
+            string value = EscapeJsonString(metadata.Value);
+            string mask = EscapeJsonString(metadata.Mask);
+            string allowedValues = EscapeJsonString(metadata.AllowedValues);
+            string mappedFieldName = EscapeJsonString(metadata.MappedFieldName);
 
             // build the post data
             string url = _Server + "/v1/metadata/insert";
 
             string postData = "{\"id\":" + metadata.Id + ",";
-            postData += "\"name\":\"" + metadata.Name + "\",";
-            postData += "\"value\":\"" + metadata.Value + "\",";
-            postData += "\"mask\":\"" + metadata.Mask + "\",";
-            postData += "\"allowedValues\":\"" + metadata.AllowedValues + "\",";
+            postData += "\"name\":\"" + name + "\",";
+            postData += "\"value\":\"" + value + "\",";
+            postData += "\"mask\":\"" + mask + "\",";
+            postData += "\"allowedValues\":\"" + allowedValues + "\",";
             postData += "\"minLength\":" + metadata.MinLength + ",";
             postData += "\"maxLength\":" + metadata.MaxLength + ",";
             postData += "\"require\":" + metadata.Require + ",";
-            postData += "\"mappedFieldName\":\"" + metadata.MappedFieldName + "\"";
+            postData += "\"mappedFieldName\":\"" + mappedFieldName + "\"";
             postData += "}";
 
             // set the http client headers and auth header
@@ -1205,7 +1203,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 
@@ -1285,7 +1283,7 @@ namespace _CALBEZA_Software
                 _LastErrorStr = ex.Message;
             }
 
-            return _CALBEZA.Result.OK;
+            return _LastError;
         }
 
 

@@ -48,7 +48,7 @@ namespace _CALBEZA_Software
 
         public string DoXmlSubstitutions(string str)
         {
-            str = str.Replace(@"&", "&amp;");
+            str = (str ?? "").Replace(@"&", "&amp;");
             str = str.Replace(@"<", "&lt;");
             str = str.Replace(@">", "&gt;");
             str = str.Replace("\"", "&quot;");
@@ -62,7 +62,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName]?.InnerText;
+                string str = node.Attributes[attribName].InnerText;
                 return (str);
             }
             catch (Exception)
@@ -75,7 +75,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName]?.InnerText;
+                string str = node.Attributes[attribName].InnerText;
                 return (Convert.ToInt32(str));
             }
             catch (Exception)
@@ -88,7 +88,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName]?.InnerText;
+                string str = node.Attributes[attribName].InnerText;
                 if (str.Length == 0) //*** exists but is blank? ***
                     return (def);
 
@@ -102,6 +102,7 @@ namespace _CALBEZA_Software
             }
             catch (Exception)
             {
+                return (def);
             }
             return (false);
         }
@@ -110,7 +111,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName]?.InnerText;
+                string str = node.Attributes[attribName].InnerText;
                 return (Convert.ToDecimal(str));
             }
             catch (Exception)
@@ -123,7 +124,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName]?.InnerText;
+                string str = node.Attributes[attribName].InnerText;
                 return (Convert.ToDouble(str));
             }
             catch (Exception)

@@ -74,7 +74,7 @@ namespace _CALBEZA_Software
         {
             string mappedFieldName;
 
-            if (this.MappedFieldName.Contains(":") && !this.MappedFieldName.Contains("|")) //*** Soley for backwards compatability ***
+            if (!this.MappedFieldName.Contains(":") && !this.MappedFieldName.Contains("|")) //*** Soley for backwards compatability ***
             {
                 return (this.MappedFieldName);
             }

@@ -127,13 +127,13 @@ namespace _CALBEZA_Software
 
                             //*** chunk.DataLen == Size of the data in the chunk excluding (chunkName + dataLength) ***
                             c.DataLength = BitConverter.ToUInt32(buf, 4);
-                            c.TotalLength = c.DataLength + 8;
+                            c.TotalLength = c.DataLength + 8 + (c.DataLength & 1);
                             c.Offset = offset;
 
                             this._ChunkList.Add(c);
 
-                            //*** Seek past this chunk's data ***
-                            fs.Position += (Int64)c.DataLength;
+                            //*** Seek past this chunk's data and the pad byte that follows an odd length ***
+                            fs.Position += c.TotalLength - 8;
 
                             //*** Try to read next chunk name and size ***
                             offset = fs.Position;
@@ -242,7 +242,8 @@ namespace _CALBEZA_Software
             //*** Convert to float. ***
             int cbData = data.Length;
             Int32 cbSample = this._Fmt.BitDepth / 8;
-            Int32 nSamples = cbData / cbSample;
+            Int32 nSamples = cbSample > 0 ? cbData / cbSample : 0;
+            cbData = nSamples * cbSample; //*** A trailing partial sample is left out ***
             float[] fSamples = null;
             switch (this._Fmt.BitDepth)
             {
@@ -253,6 +254,13 @@ namespace _CALBEZA_Software
                     break;
 
                 case 32:
+                    if (this._Fmt.FormatId == 1) //*** integer PCM ***
+                    {
+                        Int32[] int_temp = new Int32[nSamples];
+                        Buffer.BlockCopy(data, 0, int_temp, 0, cbData);
+                        fSamples = Array.ConvertAll(int_temp, e => ((float)e) / ((float)Int32.MaxValue));
+                        break;
+                    }
                     fSamples = new float[nSamples];
                     Buffer.BlockCopy(data, 0, fSamples, 0, cbData);
                     break;

@@ -25,6 +25,7 @@ namespace _CALBEZA_Software
 
 		public int Initialize(string  facilityCode, string  id)
 		{                               //   fetch author, metadata and tone map objects from back-end for this author (file version)
+		  this.Valid = false;          // a failed fetch must not leave the previous author in use
 		  try {         // ensure select _CALBEZA_System connection
 				if (Users == null)  					
 					Users = new _CALBEZA_System(SystemId);

@@ -133,8 +133,8 @@ namespace _CALBEZA_Software
         IntPtr _pV1 = IntPtr.Zero;
         IntPtr _pV2 = IntPtr.Zero;
 
-        static private RecordInfo _RecordInfo = new RecordInfo();
-        static private RecordInfo[] _RecordInfoArray = null;
+        private RecordInfo _RecordInfo = new RecordInfo();
+        private RecordInfo[] _RecordInfoArray = null;
 
         private RECORDMEMBLOCKHANDLER _RecMemBlockHandler = new RECORDMEMBLOCKHANDLER(_RecHandler.WriteHandler);
         static private RecHandler _RecHandler = new RecHandler();
@@ -159,7 +159,7 @@ namespace _CALBEZA_Software
                 RecordInfo ri = (RecordInfo)gch.Target;
 
                 long oldPosn = ri.CurrentBytePosition;
-                Log("(" + _RecordInfo.RecBufferId.ToString() + ") Recording " + stopOffset.ToString() + " bytes at " + oldPosn.ToString() + "...");
+                Log("(" + ri.RecBufferId.ToString() + ") Recording " + stopOffset.ToString() + " bytes at " + oldPosn.ToString() + "...");
                 if (stopOffset < UInt32.MaxValue)
                 {
                     try
@@ -232,7 +232,6 @@ namespace _CALBEZA_Software
                     }
 
                     Log("\nWriting done. CurrentBytePosition= " + ri.CurrentBytePosition.ToString() + " SeekTo=" + oldPosn.ToString() + " stopOffset=" + stopOffset.ToString() + "\n");
-                    ri.RecordedBytesWritten += (uint)stopOffset;
                     ri.RecordedBytesWritten += (uint)stopOffset;
                     ri.CurrentBytePosition = oldPosn + stopOffset;
                     if (ri.CurrentBytePosition > ri.MaxBytePosition)
@@ -705,6 +704,7 @@ namespace _CALBEZA_Software
                                                 case Cmd.SaveAndHangup:
                                                     Log("CMD: SaveAndHangup");
                                                     SaveDictation(author);
+                                                    dictationSaved = false;
                                                     done = true;
                                                     // Play the saved.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_SAVED, author.Language) == RET_HANGUP)
@@ -720,7 +720,7 @@ namespace _CALBEZA_Software
                                                 case Cmd.SaveAndNew:
                                                     Log("CMD: SaveAndNew");
                                                     SaveDictation(author);
-                                                    done = true;
+                                                    dictationSaved = false;
                                                     // Play the saved.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_SAVED, author.Language) == RET_HANGUP)
                                                     {
@@ -812,6 +812,7 @@ namespace _CALBEZA_Software
                         e3.Status = 1;
                         e3.StatusStr = "Exception";
                         RaiseStatusChangeEvent.Invoke(this, e3);
+                        Reset();
                     }
 
                     RaiseAStatusChangeEvent(ChannelArgs.Statuses.WAITING_FOR_CALL, "Call Ended", author.UserId);
@@ -1201,6 +1202,12 @@ namespace _CALBEZA_Software
                         recordedBytesPlayed += offset;
 
                         _RecordInfo.CurrentBytePosition += offset;
+
+                        // A key or a hang-up ends the playback.
+                        if (playStatus == CHECKPLAY_TONE_STOP)
+                            return (RET_DTMF);
+                        if (playStatus == CHECKPLAY_DISCONNECTED)
+                            return (RET_HANGUP);
 
                     } while (!endOfData);
                 }

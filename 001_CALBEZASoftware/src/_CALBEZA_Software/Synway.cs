@@ -256,14 +256,14 @@ namespace _CALBEZA_Software
             // Subtracting 1 from an unsigned zero wraps to 4294967295, so every mask bit is set.
             uint termmask = termbuf - 1;
 
-            // The only way out of this loop is the break after SsmPlayMem reports a failure.
+            // The loop ends after one play, or at the break after SsmPlayMem reports a failure.
             while (true)
             {
                 termbuf = 0;
                 dtmfend = 0;
                 termmask = termbuf - 1;
 
-                if (shpa3api.SsmApi.SsmPlayMem(channel_num, chan, playbuf, termbuf, dtmfend, termmask) != 0)
+                if ((LastError = shpa3api.SsmApi.SsmPlayMem(channel_num, chan, playbuf, termbuf, dtmfend, termmask)) != 0)
                 {
                     StringBuilder str = new StringBuilder();
 
@@ -285,6 +285,7 @@ namespace _CALBEZA_Software
                     // Polls the channel every 10 ms until SsmCheckPlay stops returning 0.
                     Thread.Sleep(10);
                 }
+                break;
             }
 
             return LastError;

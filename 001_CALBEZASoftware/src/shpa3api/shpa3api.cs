@@ -250,25 +250,22 @@ namespace shpa3api
         public Int32 nReserve2;
     }
 
-    [StructLayout(LayoutKind.Explicit, Size = 116, CharSet = CharSet.Ansi)]
+    // Packed, so the fields lie at 0, 4, 54, 58, 108 and 112.
+    [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 116, CharSet = CharSet.Ansi)]
     public struct MediaParam
     {
-        [FieldOffset(0)]
         public int mode;
 
-        [FieldOffset(4)][MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
-        public byte localIP;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
+        public byte[] localIP;
 
-        [FieldOffset(54)]
         public int localPort;
 
-        [FieldOffset(58)][MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
-        public byte remoteIP;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
+        public byte[] remoteIP;
 
-        [FieldOffset(108)]
         public int remotePort;
 
-        [FieldOffset(112)]
         public int sendCodecType;
     }
     #endregion
