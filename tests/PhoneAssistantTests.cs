@@ -31,7 +31,7 @@ namespace Tests
             synway.ConfigFile = _Folder + "/calls.ini";
             synway.LogFolder = _Folder + "/log";
             synway.PromptFolder = _Folder + "/prompts";
-            synway.SetupInfo = new _welraNoSetup("");
+            synway.SetupInfo = new _CALBEZA_CallAssistantSetup("");
             Assert.Equal(0, synway.Start());
             return synway;
         }

@@ -20,7 +20,7 @@ namespace Synway_HMP_Tester
         private Label labelStatus;
         private Timer timerRefresh;
 
-        private _welraNoSetup _Setup = new _welraNoSetup("");
+        private _CALBEZA_CallAssistantSetup _Setup = new _CALBEZA_CallAssistantSetup("");
         private _CALBEZA_License _License;
         private Synway _Synway = new Synway();
 

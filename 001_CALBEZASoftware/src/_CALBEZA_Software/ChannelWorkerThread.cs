@@ -73,7 +73,7 @@ namespace _CALBEZA_Software
         #endregion
         private BackgroundWorker _Worker;
         private ChannelArgs _DoWorkArgs;
-        public _welraNoSetup SetupInfo;
+        public _CALBEZA_CallAssistantSetup SetupInfo;
         private bool _CancelPending;
         public GCHandle _RecordInfoHandle;
         public GCHandle _RecordInfoHandle0;

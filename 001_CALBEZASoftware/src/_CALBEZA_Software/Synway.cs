@@ -26,7 +26,7 @@ namespace _CALBEZA_Software
         public string LogFolder { get; set; }                  = "C:\\log";
         public string PromptFolder { get; set; }               = "prompts";
         public bool SynwayLoaded { get; private set; }         = false;
-        public _welraNoSetup SetupInfo;
+        public _CALBEZA_CallAssistantSetup SetupInfo;
 
         private ChannelWorkerThread[] _Threads                 = null;
         private SynwayPortInfo[] _PortInfo                     = null;

@@ -3,12 +3,12 @@ using _CALBEZA_Software;
 
 namespace _CALBEZA_Software
 {
-    public class _welraNoSetup
+    public class _CALBEZA_CallAssistantSetup
     {
         private const string RootNodeName = "_CALBEZA_Software";
         private const string AppNodeName = "CallAssistant";
 
-        private int _ThisApp = 10;
+        private int _ThisApp = (int)_CALBEZA.AppCode.CallAssistant;
         private _CALBEZA _CALBEZA = new _CALBEZA();
 
         public string Pathname
@@ -194,7 +194,7 @@ namespace _CALBEZA_Software
 
         #region Constructors, Initializers, Destructor
 
-        public _welraNoSetup(string pathname)
+        public _CALBEZA_CallAssistantSetup(string pathname)
         {
             Pathname = pathname;
             Initialize();
@@ -208,22 +208,22 @@ namespace _CALBEZA_Software
 
         public _CALBEZA.Result ReadDb()
         {
-            string _ThisSite = "";
+            string user = "";
 
-            _HideOnStartup = _CALBEZA.GetBoolSetting(_ThisApp, "HideOnStartup", _ThisSite, _HideOnStartup, true, _CALBEZA.SettingType.Boolean.ToString());
-            _SettingsMgrPathname = _CALBEZA.GetStringSetting(_ThisApp, "SettingsMgr", _ThisSite, SettingsMgrPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
-            _LicenseKey = _CALBEZA.GetStringSetting(_ThisApp, "LicenseKey", _ThisSite, _LicenseKey, true, _CALBEZA.SettingType.String.ToString());
-            _LicenseServer = _CALBEZA.GetStringSetting(_ThisApp, "LicenseServer", _ThisSite, _LicenseServer, true, _CALBEZA.SettingType.URL.ToString());
-            _LicenseToken = _CALBEZA.GetStringSetting(_ThisApp, "LicenseToken", _ThisSite, _LicenseToken, true, _CALBEZA.SettingType.String.ToString());
-            _PromptFolder = _CALBEZA.GetStringSetting(_ThisApp, "PromptFolder", _ThisSite, PromptFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
-            _DatabaseFolder = _CALBEZA.GetStringSetting(_ThisApp, "DatabaseFolder", _ThisSite, DatabaseFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
-            _DictationFolder = _CALBEZA.GetStringSetting(_ThisApp, "DictationFolder", _ThisSite, DictationFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
-            _LogFolder = _CALBEZA.GetStringSetting(_ThisApp, "LogFolder", _ThisSite, LogFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
-            RecordingFormatName = _CALBEZA.GetStringSetting(_ThisApp, "RecordingFormatName", _ThisSite, RecordingFormatName, true, _CALBEZA.SettingType.String.ToString());
-            _SynwayConfigPathname = _CALBEZA.GetStringSetting(_ThisApp, "SynwayConfigPathname", _ThisSite, SynwayConfigPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
-            _SynwayIndexPathname = _CALBEZA.GetStringSetting(_ThisApp, "SynwayIndexPathname", _ThisSite, SynwayIndexPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
-            PromptForFacility = _CALBEZA.GetBoolSetting(_ThisApp, "PromptForFacility", _ThisSite, PromptForFacility, true, _CALBEZA.SettingType.Boolean.ToString());
-            DefaultFacilityCode = _CALBEZA.GetStringSetting(_ThisApp, "DefaultFacilityCode", _ThisSite, DefaultFacilityCode, true, _CALBEZA.SettingType.String.ToString());
+            _HideOnStartup = _CALBEZA.GetBoolSetting(_ThisApp, "HideOnStartup", user, _HideOnStartup, true, _CALBEZA.SettingType.Boolean.ToString());
+            _SettingsMgrPathname = _CALBEZA.GetStringSetting(_ThisApp, "SettingsMgr", user, SettingsMgrPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
+            _LicenseKey = _CALBEZA.GetStringSetting(_ThisApp, "LicenseKey", user, _LicenseKey, true, _CALBEZA.SettingType.String.ToString());
+            _LicenseServer = _CALBEZA.GetStringSetting(_ThisApp, "LicenseServer", user, _LicenseServer, true, _CALBEZA.SettingType.URL.ToString());
+            _LicenseToken = _CALBEZA.GetStringSetting(_ThisApp, "LicenseToken", user, _LicenseToken, true, _CALBEZA.SettingType.String.ToString());
+            _PromptFolder = _CALBEZA.GetStringSetting(_ThisApp, "PromptFolder", user, PromptFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
+            _DatabaseFolder = _CALBEZA.GetStringSetting(_ThisApp, "DatabaseFolder", user, DatabaseFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
+            _DictationFolder = _CALBEZA.GetStringSetting(_ThisApp, "DictationFolder", user, DictationFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
+            _LogFolder = _CALBEZA.GetStringSetting(_ThisApp, "LogFolder", user, LogFolderUnsubstituted, true, _CALBEZA.SettingType.Folder.ToString());
+            RecordingFormatName = _CALBEZA.GetStringSetting(_ThisApp, "RecordingFormatName", user, RecordingFormatName, true, _CALBEZA.SettingType.String.ToString());
+            _SynwayConfigPathname = _CALBEZA.GetStringSetting(_ThisApp, "SynwayConfigPathname", user, SynwayConfigPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
+            _SynwayIndexPathname = _CALBEZA.GetStringSetting(_ThisApp, "SynwayIndexPathname", user, SynwayIndexPathnameUnsubstituted, true, _CALBEZA.SettingType.Pathname.ToString());
+            PromptForFacility = _CALBEZA.GetBoolSetting(_ThisApp, "PromptForFacility", user, PromptForFacility, true, _CALBEZA.SettingType.Boolean.ToString());
+            DefaultFacilityCode = _CALBEZA.GetStringSetting(_ThisApp, "DefaultFacilityCode", user, DefaultFacilityCode, true, _CALBEZA.SettingType.String.ToString());
 
             return (_CALBEZA.Result.OK);
         }
@@ -234,8 +234,8 @@ namespace _CALBEZA_Software
 
         public _CALBEZA.Result WriteStringSetting(string key, string value)
         {
-            string _ThisSite = "";
-            return (_CALBEZA.SetStringSetting(_ThisApp, _ThisSite, key, value));
+            string user = "";
+            return (_CALBEZA.SetStringSetting(_ThisApp, user, key, value));
         }
 
 
