@@ -12,7 +12,7 @@ namespace _CALBEZA_Software
 	    public string LastErrorStr { get; private set; }
 		public List<_calbezaMetadata> MetadataList = new List<_calbezaMetadata>();
 
-		private _CALBEZA_System    Users; // handles on _calbezaUsersystem for this author
+		private _CALBEZA_System    Users; // handles on _CALBEZA_System for this author
 		public  string     _SaveFolder = (Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) +
 										  @"\CALBEZA Software\LanvoDex\Dictations\Saved");
 

@@ -128,10 +128,10 @@ namespace _CALBEZA_Software
         public string PromptFolder { get; set; } = "prompts";
         public string LastChannelErrorStr { get; private set; } = "";
 
-        #region Record infror
+        #region Record info
         IntPtr _pRecordInfo = IntPtr.Zero;
-        IntPtr _pV1 = IntPtr.Zero;
-        IntPtr _pV2 = IntPtr.Zero;
+        IntPtr _pRecordInfo0 = IntPtr.Zero;
+        IntPtr _pRecordInfo1 = IntPtr.Zero;
 
         private RecordInfo _RecordInfo = new RecordInfo();
         private RecordInfo[] _RecordInfoArray = null;
@@ -143,10 +143,10 @@ namespace _CALBEZA_Software
         {
             public void Log(string str)
             {
-                string folder = @"C:\log\SIP-Mgr-Write-Handler.log";
+                string pathname = @"C:\log\SIP-Mgr-Write-Handler.log";
                 try
                 {
-                    File.AppendAllLines(folder, new string[] { str + "\n" });
+                    File.AppendAllLines(pathname, new string[] { str + "\n" });
                 }
                 catch (Exception)
                 {
@@ -209,12 +209,12 @@ namespace _CALBEZA_Software
                                 // Get new length...
                                 fsWav.Seek(4, SeekOrigin.Begin);
                                 int len = (int)fsWav.Length - 8;
-                                byte[] b4 = BitConverter.GetBytes((int)len);
+                                byte[] b4 = BitConverter.GetBytes(len);
                                 fsWav.Write(b4, 0, 4);
 
                                 fsWav.Seek(ri.HeaderLength - 4, SeekOrigin.Begin);
                                 len = (int)(fsWav.Length - ri.HeaderLength);
-                                b4 = BitConverter.GetBytes((int)len);
+                                b4 = BitConverter.GetBytes(len);
                                 fsWav.Write(b4, 0, 4);
                             }
                         }
@@ -232,7 +232,7 @@ namespace _CALBEZA_Software
                     }
 
                     Log("\nWriting done. CurrentBytePosition= " + ri.CurrentBytePosition.ToString() + " SeekTo=" + oldPosn.ToString() + " stopOffset=" + stopOffset.ToString() + "\n");
-                    ri.RecordedBytesWritten += (uint)stopOffset;
+                    ri.RecordedBytesWritten += stopOffset;
                     ri.CurrentBytePosition = oldPosn + stopOffset;
                     if (ri.CurrentBytePosition > ri.MaxBytePosition)
                         ri.MaxBytePosition = ri.CurrentBytePosition;
@@ -257,7 +257,7 @@ namespace _CALBEZA_Software
             public string Pathname { get { return (Folder + @"\" + Filename); } }
 
             public int Format = 7;
-            public int BytesPersSecond = 8000;
+            public int BytesPerSecond = 8000;
             public long CurrentBytePosition;
             public long MaxBytePosition;
             public DateTime StartTime = DateTime.Now;
@@ -326,7 +326,6 @@ namespace _CALBEZA_Software
         //==============
         private void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            object arg = e.Argument;
             BackgroundWorker worker = sender as BackgroundWorker;
             bool quit = false;
 
@@ -352,7 +351,7 @@ namespace _CALBEZA_Software
             e2.StatusStr = "Initializing...";
             RaiseStatusChangeEvent.Invoke(this, e2);
 
-            string authorId = "";
+            string facilityCode = "";
             Author author = new Author();
 
             while (!quit)
@@ -399,7 +398,7 @@ namespace _CALBEZA_Software
                                 do
                                 {
                                     RaiseAStatusChangeEvent(ChannelArgs.Statuses.CALL_ACTIVE, "Authenticating...", author.UserId);
-                                    authorId = "";
+                                    facilityCode = "";
                                     if (SetupInfo.PromptForFacility)
                                     {
                                         // Play the facility.wav file - exit on break/termination...
@@ -412,10 +411,10 @@ namespace _CALBEZA_Software
                                             break;
                                         author.ToneMap.AddToHistory("[facility:" + tones + "]");
 
-                                        authorId = tones;
+                                        facilityCode = tones;
                                     }
                                     else
-                                        authorId = SetupInfo.DefaultFacilityCode;
+                                        facilityCode = SetupInfo.DefaultFacilityCode;
 
                                     // Play the id.wav file - exit on break/termination...
                                     if (PlayPrompt(PROMPT_ID, author.Language) == RET_HANGUP)
@@ -432,7 +431,7 @@ namespace _CALBEZA_Software
                                     int initResult = -1;
                                     try
                                     {
-                                        initResult = author.Initialize(authorId, tones);
+                                        initResult = author.Initialize(facilityCode, tones);
                                         Log("   Result: " + initResult.ToString());
                                     }
                                     catch (Exception exc)
@@ -552,7 +551,7 @@ namespace _CALBEZA_Software
                                     if (mdi >= author.MetadataList.Count)
                                     {
                                         // Enter the loop to check for tones for a dictation...
-                                        bool dictationSaved = false;
+                                        bool dictationToSave = false;
                                         bool done = false;
                                         bool callAborted = false;
                                         RaiseAStatusChangeEvent(ChannelArgs.Statuses.CALL_ACTIVE, "Entering editing loop...", author.UserId);
@@ -561,7 +560,7 @@ namespace _CALBEZA_Software
                                         {
                                             if (worker.CancellationPending == true)
                                             {
-                                                if (dictationSaved)
+                                                if (dictationToSave)
                                                     SaveDictation(author);
                                                 break;
                                             }
@@ -573,7 +572,7 @@ namespace _CALBEZA_Software
                                                 // Play the ready.wav file - exit on break/termination...
                                                 if (PlayPrompt(PROMPT_READY, author.Language) == RET_HANGUP)
                                                 {
-                                                    if (dictationSaved)
+                                                    if (dictationToSave)
                                                         SaveDictation(author);
                                                     callAborted = true;
                                                     break;
@@ -592,7 +591,7 @@ namespace _CALBEZA_Software
                                                 // Exit if break/termination...
                                                 if (ret != RET_OK)
                                                 {
-                                                    if (dictationSaved)
+                                                    if (dictationToSave)
                                                         SaveDictation(author);
                                                     callAborted = true;
                                                     break;
@@ -609,9 +608,9 @@ namespace _CALBEZA_Software
                                                 case Cmd.Record:
                                                     Log("CMD: Record");
                                                     RaiseAStatusChangeEvent(ChannelArgs.Statuses.CALL_ACTIVE, "Recording", author.UserId);
-                                                    if (!dictationSaved)
+                                                    if (!dictationToSave)
                                                     {
-                                                        dictationSaved = true;
+                                                        dictationToSave = true;
                                                         ret = Record(true);
                                                     }
                                                     else
@@ -632,7 +631,7 @@ namespace _CALBEZA_Software
                                                     // Play the invalid.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_INVALID_TONE, author.Language) == RET_HANGUP)
                                                     {
-                                                        if (dictationSaved)
+                                                        if (dictationToSave)
                                                             SaveDictation(author);
                                                         callAborted = true;
                                                         done = true;
@@ -660,7 +659,7 @@ namespace _CALBEZA_Software
                                                     // Play the begin.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_BEGIN, author.Language) == RET_HANGUP)
                                                     {
-                                                        if (dictationSaved)
+                                                        if (dictationToSave)
                                                             SaveDictation(author);
                                                         callAborted = true;
                                                         done = true;
@@ -676,7 +675,7 @@ namespace _CALBEZA_Software
                                                     // Play the end.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_END, author.Language) == RET_HANGUP)
                                                     {
-                                                        if (dictationSaved)
+                                                        if (dictationToSave)
                                                             SaveDictation(author);
                                                         callAborted = true;
                                                         done = true;
@@ -687,7 +686,7 @@ namespace _CALBEZA_Software
 
                                                 case Cmd.Rewind:
                                                     Log("CMD: Rewind from " + _RecordInfo.CurrentBytePosition.ToString());
-                                                    _RecordInfo.CurrentBytePosition -= (_RecordInfo.BytesPersSecond * author.RewSecs);
+                                                    _RecordInfo.CurrentBytePosition -= (_RecordInfo.BytesPerSecond * author.RewSecs);
                                                     if (_RecordInfo.CurrentBytePosition < 0)
                                                         _RecordInfo.CurrentBytePosition = _RecordInfo.HeaderLength;
                                                     cmd = Cmd.Nil;
@@ -695,7 +694,7 @@ namespace _CALBEZA_Software
 
                                                 case Cmd.FFWD:
                                                     Log("CMD: FFWD");
-                                                    _RecordInfo.CurrentBytePosition += (_RecordInfo.BytesPersSecond * author.FfwdSecs);
+                                                    _RecordInfo.CurrentBytePosition += (_RecordInfo.BytesPerSecond * author.FfwdSecs);
                                                     if (_RecordInfo.CurrentBytePosition > _RecordInfo.MaxBytePosition)
                                                         _RecordInfo.CurrentBytePosition = _RecordInfo.MaxBytePosition;
                                                     cmd = Cmd.Nil;
@@ -704,12 +703,12 @@ namespace _CALBEZA_Software
                                                 case Cmd.SaveAndHangup:
                                                     Log("CMD: SaveAndHangup");
                                                     SaveDictation(author);
-                                                    dictationSaved = false;
+                                                    dictationToSave = false;
                                                     done = true;
                                                     // Play the saved.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_SAVED, author.Language) == RET_HANGUP)
                                                     {
-                                                        if (dictationSaved)
+                                                        if (dictationToSave)
                                                             SaveDictation(author);
                                                         callAborted = true;
                                                         break;
@@ -720,11 +719,11 @@ namespace _CALBEZA_Software
                                                 case Cmd.SaveAndNew:
                                                     Log("CMD: SaveAndNew");
                                                     SaveDictation(author);
-                                                    dictationSaved = false;
+                                                    dictationToSave = false;
                                                     // Play the saved.wav file - exit on break/termination...
                                                     if (PlayPrompt(PROMPT_SAVED, author.Language) == RET_HANGUP)
                                                     {
-                                                        if (dictationSaved)
+                                                        if (dictationToSave)
                                                             SaveDictation(author);
                                                         callAborted = true;
                                                         break;
@@ -754,7 +753,7 @@ namespace _CALBEZA_Software
                                                         // Play the pri-high.wav file - exit on break/termination...
                                                         if (PlayPrompt(PROMPT_PRI_HIGH, author.Language) == RET_HANGUP)
                                                         {
-                                                            if (dictationSaved)
+                                                            if (dictationToSave)
                                                                 SaveDictation(author);
                                                             callAborted = true;
                                                             done = true;
@@ -769,7 +768,7 @@ namespace _CALBEZA_Software
                                                         // Play the pri-normal.wav file - exit on break/termination...
                                                         if (PlayPrompt(PROMPT_PRI_NORMAL, author.Language) == RET_HANGUP)
                                                         {
-                                                            if (dictationSaved)
+                                                            if (dictationToSave)
                                                                 SaveDictation(author);
                                                             callAborted = true;
                                                             done = true;
@@ -809,7 +808,7 @@ namespace _CALBEZA_Software
                         e3.Event = "Exception! " + exc.Message;
                         e3.CallerId = author.UserId;
                         e3.Port = Port;
-                        e3.Status = 1;
+                        e3.Status = (int)ChannelArgs.Statuses.WAITING_FOR_CALL;
                         e3.StatusStr = "Exception";
                         RaiseStatusChangeEvent.Invoke(this, e3);
                         Reset();
@@ -935,17 +934,17 @@ namespace _CALBEZA_Software
 
         private uint GetLengthMs(long fileLengthBytes, RecordInfo recordInfo)
         {
-            if (recordInfo.BytesPersSecond == 0)
+            if (recordInfo.BytesPerSecond == 0)
                 return 0;
 
             // First trim off the known header size...
             uint adjFileLengthBytes = (uint)(fileLengthBytes - recordInfo.HeaderLength);
 
             // Now divide the bytes/recSecsd to get the "full" seconds part...
-            uint lenMs = (uint)((uint)adjFileLengthBytes / recordInfo.BytesPersSecond);
+            uint lenMs = (uint)(adjFileLengthBytes / recordInfo.BytesPerSecond);
 
             // Get the fractional part as a dec
-            decimal dec = ((decimal)((uint)adjFileLengthBytes % recordInfo.BytesPersSecond) / (decimal)recordInfo.BytesPersSecond) * (decimal)1000;
+            decimal dec = ((decimal)(adjFileLengthBytes % recordInfo.BytesPerSecond) / recordInfo.BytesPerSecond) * 1000;
 
             // Now just add the truncated value of the dec to the full secs and return...
             return ((lenMs * 1000) + (uint)dec);
@@ -1073,10 +1072,7 @@ namespace _CALBEZA_Software
                 }
                 else if (retCode != DTMF_NONE)
                 {
-                    char tempChar = 'x';
-                    string tempStr = "x";
-                    tempChar = Convert.ToChar(ch);
-                    tempStr = tempChar.ToString();
+                    string tempStr = Convert.ToChar(ch).ToString();
                     Log("DTMF: " + tempStr);
                     if ((terminationTones != null) && IsTerminationTone(ch, terminationTones))
                     {
@@ -1090,9 +1086,8 @@ namespace _CALBEZA_Software
                     continue;
                 }
 
-                // Check for timeout... but first get current time...
-                DateTime utc = DateTime.UtcNow;
-                var t = utc.Subtract(fromTime);
+                // Check for timeout...
+                var t = DateTime.UtcNow.Subtract(fromTime);
                 if (t.TotalSeconds > timeoutSecs)
                 {
                     toneStr = sb.ToString();
@@ -1239,9 +1234,7 @@ namespace _CALBEZA_Software
             }
             string[] pathnames = { pathname };
 
-            int ret = (PlayPromptList(pathnames));
-
-            return (ret);
+            return (PlayPromptList(pathnames));
         }
 
         private int PlayPromptList(string[] pathnames)
@@ -1320,7 +1313,7 @@ namespace _CALBEZA_Software
             int ret;
 
             _RecordInfo.Format = 7;
-            _RecordInfo.BytesPersSecond = 8000;
+            _RecordInfo.BytesPerSecond = 8000;
 
             if (_RecordInfoArray == null)
             {
@@ -1334,8 +1327,8 @@ namespace _CALBEZA_Software
                 }
                 _RecordInfoHandle0 = GCHandle.Alloc(_RecordInfoArray[0]);
                 _RecordInfoHandle1 = GCHandle.Alloc(_RecordInfoArray[1]);
-                _pV1 = GCHandle.ToIntPtr(_RecordInfoHandle0);
-                _pV2 = GCHandle.ToIntPtr(_RecordInfoHandle1);
+                _pRecordInfo0 = GCHandle.ToIntPtr(_RecordInfoHandle0);
+                _pRecordInfo1 = GCHandle.ToIntPtr(_RecordInfoHandle1);
             }
 
             // Clear the RX buffer...
@@ -1435,15 +1428,15 @@ namespace _CALBEZA_Software
                     _RecordInfoArray[0].RecordedBytesWritten = 0;
                     _RecordInfoArray[1].RecordedBytesWritten = 0;
 
-                    GCHandle rpGch0 = GCHandle.Alloc(RecordParams0.RecBuffer, GCHandleType.Pinned);
-                    IntPtr p0 = rpGch0.AddrOfPinnedObject();
-                    GCHandle rpGch1 = GCHandle.Alloc(RecordParams1.RecBuffer, GCHandleType.Pinned);
-                    IntPtr p1 = rpGch1.AddrOfPinnedObject();
+                    GCHandle recBufferHandle0 = GCHandle.Alloc(RecordParams0.RecBuffer, GCHandleType.Pinned);
+                    IntPtr pRecBuffer0 = recBufferHandle0.AddrOfPinnedObject();
+                    GCHandle recBufferHandle1 = GCHandle.Alloc(RecordParams1.RecBuffer, GCHandleType.Pinned);
+                    IntPtr pRecBuffer1 = recBufferHandle1.AddrOfPinnedObject();
 
-                    ret = SsmApi.SsmRecordMemBlock(Port, _RecordInfo.Format, p0, (uint)RecordParams0.RecBuffer.Length, _RecMemBlockHandler, _pRecordInfo);
-                    ret = SsmApi.SsmRecordMemBlock(Port, _RecordInfo.Format, p1, (uint)RecordParams1.RecBuffer.Length, _RecMemBlockHandler, _pRecordInfo);
+                    ret = SsmApi.SsmRecordMemBlock(Port, _RecordInfo.Format, pRecBuffer0, (uint)RecordParams0.RecBuffer.Length, _RecMemBlockHandler, _pRecordInfo);
+                    ret = SsmApi.SsmRecordMemBlock(Port, _RecordInfo.Format, pRecBuffer1, (uint)RecordParams1.RecBuffer.Length, _RecMemBlockHandler, _pRecordInfo);
 
-                    DateTime test1 = DateTime.UtcNow;
+                    DateTime startTime = DateTime.UtcNow;
                     bool quit = false;
 
                     do
@@ -1451,8 +1444,7 @@ namespace _CALBEZA_Software
                         Thread.Sleep(100);
 
                         // Check for time out...
-                        var utc = DateTime.UtcNow;
-                        var t = utc.Subtract(test1);
+                        var t = DateTime.UtcNow.Subtract(startTime);
                         if (t.TotalSeconds > _RecordInfo.TimeoutSecs)
                         {
                             Log("Record timeout of " + _RecordInfo.TimeoutSecs.ToString() + " secs!");
@@ -1486,8 +1478,8 @@ namespace _CALBEZA_Software
                     while (!quit);
 
                     ret = SsmApi.SsmStopRecordMemBlock(Port);
-                    rpGch0.Free();
-                    rpGch1.Free();
+                    recBufferHandle0.Free();
+                    recBufferHandle1.Free();
 
                     switch (_RecordInfo.RecordEndReason)
                     {

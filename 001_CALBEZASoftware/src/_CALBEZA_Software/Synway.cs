@@ -243,9 +243,9 @@ namespace _CALBEZA_Software
             LastError = 0;
             LastErrorStr = "OK";
 
-            int chan = 7;
+            int format = 7;
 
-            int channel_num = 0;     // Call leg num
+            int channel = 0;     // Call leg num
 
             byte[] playbuf = new byte[4096];
 
@@ -263,7 +263,7 @@ namespace _CALBEZA_Software
                 dtmfend = 0;
                 termmask = termbuf - 1;
 
-                if ((LastError = shpa3api.SsmApi.SsmPlayMem(channel_num, chan, playbuf, termbuf, dtmfend, termmask)) != 0)
+                if ((LastError = shpa3api.SsmApi.SsmPlayMem(channel, format, playbuf, termbuf, dtmfend, termmask)) != 0)
                 {
                     StringBuilder str = new StringBuilder();
 
@@ -280,7 +280,7 @@ namespace _CALBEZA_Software
                 }
 
                 // Wait for completion
-                while (shpa3api.SsmApi.SsmCheckPlay(channel_num) == 0)
+                while (shpa3api.SsmApi.SsmCheckPlay(channel) == 0)
                 {
                     // Polls the channel every 10 ms until SsmCheckPlay stops returning 0.
                     Thread.Sleep(10);
