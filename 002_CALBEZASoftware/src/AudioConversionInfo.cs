@@ -9,13 +9,12 @@ namespace _CALBEZA_Software
         public int SampleRate;
         public string CodecStr;
 
-        private int quality = 8;
+        private int quality = DefaultQuality;
         public int Quality
         {
             get
             {
-                int val = quality;
-                return val;
+                return quality;
             }
             // Out-of-range values fall back to DefaultQuality instead of clamping, so 12 becomes
             // 8, not 10.

@@ -36,7 +36,7 @@ namespace _CALBEZA_Software
                 MessageBox.Show("Warning!\n\n" + ex, "Settings Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
-            labelVersion.Text = this.ProductVersion.ToString();
+            labelVersion.Text = this.ProductVersion;
 
             _CALBEZA.Log(_CALBEZA.AppCode.SettingsManager, _CALBEZA.EventCode.AppStarted, "", "");
 
@@ -257,7 +257,7 @@ namespace _CALBEZA_Software
                                 // If the type is Password, set up the display value (the value the user will see in the ListView).
                                 if (type == "Password")
                                 {
-                                    displayVal = _PwdChars.Substring(0, Math.Min(origVal.Length, _PwdChars.Length));  // Make the value the same lnegth as the user's, but all asterisks.
+                                    displayVal = _PwdChars.Substring(0, Math.Min(origVal.Length, _PwdChars.Length));  // Make the value the same length as the user's, but all asterisks.
                                 }
 
                                 ListViewItem item = new ListViewItem(new String[] { appStr, Convert.ToString(reader["user"]), Convert.ToString(reader["id"]), Convert.ToString(reader["key"]), type, origVal, displayVal });

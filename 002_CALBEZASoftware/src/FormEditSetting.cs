@@ -73,9 +73,9 @@ namespace _CALBEZA_Software
                 {
                     // If App does not parse as an AppCode, the exception is swallowed and the
                     // entry is still listed.
-                    AppCode appx = (AppCode)Enum.Parse(typeof(AppCode), App);
+                    AppCode appCode = (AppCode)Enum.Parse(typeof(AppCode), App);
 
-                    string appidstr = "[" + ((int)appx) + "]";
+                    string appidstr = "[" + ((int)appCode) + "]";
 
                     if (appstr.ToLower().Contains(appidstr.ToLower()))
                         count = appcount;

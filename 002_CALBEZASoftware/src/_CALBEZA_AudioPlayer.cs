@@ -76,7 +76,7 @@ namespace _CALBEZA_Software
 
 
         /// <summary>
-        /// Crewate a _CALBEZA_AudioPlayer instance and calls Initialize
+        /// Create a _CALBEZA_AudioPlayer instance and calls Initialize
         /// </summary>
         /// <param name="pathname"></param>
         public _CALBEZA_AudioPlayer(string pathname)
@@ -98,8 +98,7 @@ namespace _CALBEZA_Software
             }
 
             Pathname = pathname;
-            FileInfo finf = new FileInfo(Pathname);
-            FileLengthBytes = finf.Length;
+            FileLengthBytes = new FileInfo(Pathname).Length;
             
             waveOutDevice = new WaveOut();
 
@@ -109,7 +108,7 @@ namespace _CALBEZA_Software
 
                 if (MainOutputStream == null)
                 {
-                    AvgBytesPerSec = -1; ;
+                    AvgBytesPerSec = -1;
                 }
                 else
                 {
