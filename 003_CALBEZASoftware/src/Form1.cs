@@ -17,7 +17,7 @@ namespace _CALBEZA_Software
         private Button buttonDelete;
         private Label labelStatus;
 
-        private _jalmeVexSetup _Setup = new _jalmeVexSetup("");
+        private _CALBEZA_SystemManagerSetup _Setup = new _CALBEZA_SystemManagerSetup("");
 
         public Form1()
         {

@@ -12,7 +12,7 @@ namespace _CALBEZA_Software
         /// </summary>
         public Boolean Editing;
         public _calbezaUser User;
-        public _jalmeVexSetup SetupInfo;
+        public _CALBEZA_SystemManagerSetup SetupInfo;
         public int Id;
 
         public FormEditUser()

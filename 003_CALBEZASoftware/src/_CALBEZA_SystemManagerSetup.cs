@@ -2,11 +2,11 @@ using System;
 
 namespace _CALBEZA_Software
 {
-    public class _jalmeVexSetup
+    public class _CALBEZA_SystemManagerSetup
     {
         private const String RootNodeName = "_CALBEZA_Software";
         private const String AppNodeName = "SystemManager";
-        private int _ThisApp = 17;
+        private int _ThisApp = (int)_CALBEZA.AppCode.SystemManager;
         private _CALBEZA _CALBEZA = new _CALBEZA();
 
         public String Pathname { get; set; }
@@ -73,7 +73,7 @@ namespace _CALBEZA_Software
         public bool HideOnStartup { get { return _HideOnStartup; } set { _HideOnStartup = value; } }
 
         //*******************************************************************************************************************************
-        public _jalmeVexSetup(String pathname)
+        public _CALBEZA_SystemManagerSetup(String pathname)
         {
             Pathname = pathname;
             Initialize();
@@ -85,8 +85,8 @@ namespace _CALBEZA_Software
         //***************************************************************************************************************************************************
         public _CALBEZA.Result ReadDb()
         {
-            string appNodeName = "";
-            _SystemServer = _CALBEZA.GetStringSetting(_ThisApp, "SystemServer", appNodeName,
+            string user = "";
+            _SystemServer = _CALBEZA.GetStringSetting(_ThisApp, "SystemServer", user,
                 _SystemServer, true, _CALBEZA.SettingType.URL.ToString());
 
             return _CALBEZA.Result.OK;
@@ -95,8 +95,8 @@ namespace _CALBEZA_Software
         //***************************************************************************************************************************************************
         public _CALBEZA.Result WriteStringSetting(String key, String value)
         {
-            string appNodeName = "";
-            return _CALBEZA.SetStringSetting(_ThisApp, appNodeName, key, value);
+            string user = "";
+            return _CALBEZA.SetStringSetting(_ThisApp, user, key, value);
         }
     }
 }
