@@ -9,10 +9,10 @@ namespace _CALBEZA_Software {
 		public static string UploadFilesToRemoteUrl(string url, string[] files, System.Collections.Specialized.NameValueCollection formFields = null) {
 			string boundary = "----------------------------" + DateTime.Now.Ticks.ToString("x");
 
-			System.Net.HttpWebRequest httpWebRequest2 = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
-			httpWebRequest2.ContentType = "multipart/form-data; boundary=" + boundary;
-			httpWebRequest2.Method = "POST";
-			httpWebRequest2.KeepAlive = true;
+			System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
+			httpWebRequest.ContentType = "multipart/form-data; boundary=" + boundary;
+			httpWebRequest.Method = "POST";
+			httpWebRequest.KeepAlive = true;
 
 			// The whole body is buffered so ContentLength can be set before sending. Memory grows
 			// with the total file size.
@@ -59,10 +59,10 @@ namespace _CALBEZA_Software {
 			}
 
 			memStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
-			httpWebRequest2.ContentLength = memStream.Length;
+			httpWebRequest.ContentLength = memStream.Length;
 
 			try {
-				using (System.IO.Stream requestStream = httpWebRequest2.GetRequestStream()) {
+				using (System.IO.Stream requestStream = httpWebRequest.GetRequestStream()) {
 					memStream.Position = 0;
 					byte[] tempBuffer = new byte[memStream.Length];
 					memStream.Read(tempBuffer, 0, tempBuffer.Length);
@@ -70,51 +70,46 @@ namespace _CALBEZA_Software {
 					requestStream.Write(tempBuffer, 0, tempBuffer.Length);
 				}
 
-				using (System.Net.WebResponse webResponse2 = httpWebRequest2.GetResponse()) {
-					System.IO.Stream stream2 = webResponse2.GetResponseStream();
-					System.IO.StreamReader reader2 = new System.IO.StreamReader(stream2);
-					return (reader2.ReadToEnd());
+				using (System.Net.WebResponse webResponse = httpWebRequest.GetResponse()) {
+					return (new System.IO.StreamReader(webResponse.GetResponseStream()).ReadToEnd());
 				}
 			}
 			catch (Exception ex) {
-				string tReturn;
-				tReturn = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
-				return tReturn;
+				return "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 			}
 		}
 
 		public static string PostToRemoteUrl(string url, System.Collections.Specialized.NameValueCollection formFields = null) {
 			string output = "";
 			try {
-				using (var wb = new System.Net.WebClient()) {
-					var response = wb.UploadValues(url, "POST", formFields);
+				using (var webClient = new System.Net.WebClient()) {
+					var response = webClient.UploadValues(url, "POST", formFields);
 					output = System.Text.Encoding.UTF8.GetString(response);
 				}
 			} catch (Exception ex) {
-				var toutput = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
-				return toutput;
+				return "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 			}
 
 			return output;
 		}
 
 		public static string GetFromRemoteUrl(string url, System.Collections.Specialized.NameValueCollection formFields = null) {
-			string lReqPostData = "";
+			string lQueryData = "";
 			if (formFields != null) {
 				foreach (string key in formFields.Keys) {
 					// The first key adds "?" and then "&", so fields a=1 and b=2 append
 					// "?&a=1&b=2".
-					if (lReqPostData.Length == 0) {
-						lReqPostData = "?";
+					if (lQueryData.Length == 0) {
+						lQueryData = "?";
 					}
-					if (lReqPostData.Length > 0) {
-						lReqPostData += "&";
+					if (lQueryData.Length > 0) {
+						lQueryData += "&";
 					}
-					lReqPostData += Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(formFields[key]);
+					lQueryData += Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(formFields[key]);
 				}
 			}
 
-			string lUrlGetData = url + lReqPostData;
+			string lUrlGetData = url + lQueryData;
 
 			// Create runs outside the try block, so an invalid URL throws to the caller instead of
 			// returning JSON.
@@ -122,13 +117,10 @@ namespace _CALBEZA_Software {
 
 			try {
 				using (System.Net.WebResponse webResponse = lGetRequest.GetResponse()) {
-					string lReturn = new System.IO.StreamReader(webResponse.GetResponseStream()).ReadToEnd();
-					return (lReturn);
+					return (new System.IO.StreamReader(webResponse.GetResponseStream()).ReadToEnd());
 				}
 			}catch (Exception ex) {
-				string tReturn;
-				tReturn = "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
-				return tReturn;
+				return "{\"status\":-10, \"statusstr\":" + Newtonsoft.Json.JsonConvert.ToString(ex.Message) + ", \"infostr\":\"\"}";
 			}
 		}
 	}

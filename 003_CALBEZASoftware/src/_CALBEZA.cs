@@ -92,7 +92,7 @@ namespace _CALBEZA_Software
             Suspend = 1019
         }
 
-        public enum Permisssions
+        public enum Permissions
         {
             Read,
             Create,
@@ -817,8 +817,7 @@ namespace _CALBEZA_Software
                         // only then.
                         cmd.CommandText = "select count(id) from tblAppCodes where appCode=" + code.ToString() + ";";
                         cmd.CommandType = CommandType.Text;
-                        int count = 0;
-                        count = Convert.ToInt32(cmd.ExecuteScalar());
+                        int count = Convert.ToInt32(cmd.ExecuteScalar());
 
                         //Found it -- done.
                         if (count > 0)

@@ -187,9 +187,7 @@ namespace _CALBEZA_Software
       get
       {
         int BytesPerSample = (Bits == 8 ? 1 : 2);
-        long Lengthsecs = (LengthBytes / SamplingRate / Channels / BytesPerSample);
-
-        return Lengthsecs;
+        return (LengthBytes / SamplingRate / Channels / BytesPerSample);
       }
     }
 

@@ -59,9 +59,7 @@ namespace _CALBEZA_Software {
 
         public string LengthStr {
             get {
-                double lenDoub = this.LengthSecs;
-                string ans = lenDoub.ToString();
-                return ans;
+                return this.LengthSecs.ToString();
             }
         }
 

@@ -261,14 +261,14 @@ namespace _CALBEZA_Software
 
             XmlDeclaration xmldecl;
             xmldecl = doc.CreateXmlDeclaration("1.0", null, "yes");
-            XmlElement root1 = doc.DocumentElement;
-            doc.InsertBefore(xmldecl, root1);
+            XmlElement root = doc.DocumentElement;
+            doc.InsertBefore(xmldecl, root);
 
-            XmlElement child0 = doc.CreateElement(string.Empty, "Dataworxs", string.Empty);
-            doc.AppendChild(child0);
+            XmlElement dataworxs = doc.CreateElement(string.Empty, "Dataworxs", string.Empty);
+            doc.AppendChild(dataworxs);
 
             XmlElement job = doc.CreateElement(string.Empty, "Job", string.Empty);
-            child0.AppendChild(job);
+            dataworxs.AppendChild(job);
 
             AddElement(doc, job, "Length", LengthSecs.ToString());
             AddElement(doc, job, "Group", JobGroup);
@@ -331,24 +331,24 @@ namespace _CALBEZA_Software
             return (0);
         }
 
-        private void AddElement(XmlDocument doc, XmlElement element1, string elementName, string elementText)
+        private void AddElement(XmlDocument doc, XmlElement parent, string elementName, string elementText)
         {
-            XmlElement element2 = doc.CreateElement(string.Empty, elementName, string.Empty);
-            XmlText text1 = doc.CreateTextNode(elementText);
-            element2.AppendChild(text1);
-            element1.AppendChild(element2);
+            XmlElement element = doc.CreateElement(string.Empty, elementName, string.Empty);
+            XmlText text = doc.CreateTextNode(elementText);
+            element.AppendChild(text);
+            parent.AppendChild(element);
         }
 
-        private void AddText(XmlDocument doc, XmlElement element1, string elementText)
+        private void AddText(XmlDocument doc, XmlElement parent, string elementText)
         {
-            XmlText text1 = doc.CreateTextNode(elementText);
-            element1.AppendChild(text1);
+            XmlText text = doc.CreateTextNode(elementText);
+            parent.AppendChild(text);
         }
 
-        private void AddProperty(XmlDocument doc, XmlElement element1, string identifier, string value)
+        private void AddProperty(XmlDocument doc, XmlElement parent, string identifier, string value)
         {
-            XmlElement element2 = doc.CreateElement(string.Empty, identifier, value);
-            element1.AppendChild(element2);
+            XmlElement element = doc.CreateElement(string.Empty, identifier, value);
+            parent.AppendChild(element);
         }
 
         private void AddMetadata(string name, string value, string mappedName, _CALBEZA_Metadata.Types type)

@@ -54,7 +54,7 @@ namespace _CALBEZA_Software {
         public string LastName = "";
         public string FirstName = "";
 
-        public List<Permisssions> Permissions = new List<Permisssions>();
+        public List<Permissions> Permissions = new List<Permissions>();
     }  // end _CALBEZA_User
 
     public class _CALBEZA_Author : _CALBEZA_User {
@@ -111,7 +111,7 @@ namespace _CALBEZA_Software {
                 }
             }
             return "";
-        } // end MappedFielNameFor
+        } // end MappedFieldNameFor
 
         public enum Types : int { String = 0, Boolean, Integer, Decimal }
     }
