@@ -10,13 +10,12 @@ namespace _CALBEZA_Software
     {
       get
       {
-        int Value = quality;
-        return Value;
+        return quality;
       }
       set
       {
         if (value < 0 || value > 10)
-          quality = 8;
+          quality = DefaultQuality;
 
         else
           quality = value;

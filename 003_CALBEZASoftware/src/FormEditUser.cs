@@ -28,17 +28,17 @@ namespace _CALBEZA_Software
             }
             if (Editing)
             {
-                _CALBEZA_System System = new _CALBEZA_System(0);
+                _CALBEZA_System system = new _CALBEZA_System(0);
                 // The record is read from the server that OK saves to.
                 if (SetupInfo != null)
                 {
-                    System.Server = SetupInfo.SystemServer;
+                    system.Server = SetupInfo.SystemServer;
                 }
                 // On failure the form still opens and shows whatever User holds, but OK is off so
                 // that it cannot overwrite the stored record.
-                if (System.GetUser(Id, ref User) != _CALBEZA.Result.OK)
+                if (system.GetUser(Id, ref User) != _CALBEZA.Result.OK)
                 {
-                    MessageBox.Show("Error getting record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("Error getting record! " + system.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     buttonOk.Enabled = false;
                 }
                 this.Text = "Edit User";
@@ -50,9 +50,9 @@ namespace _CALBEZA_Software
                 User.TranSaveStage = 0;
                 // Status defaults are positions in the _CALBEZA_Statuses list, since Populate
                 // uses them as SelectedIndex.
-                User.TranSaveStatus = 7;
+                User.TranSaveStatus = (int)_CALBEZA_Statuses.Complete;
                 User.AuthorSaveStage = 0;
-                User.AuthorSaveStatus = 2;
+                User.AuthorSaveStatus = (int)_CALBEZA_Statuses.Available;
                 this.Text = "Add New User";
             }
 
@@ -181,26 +181,26 @@ namespace _CALBEZA_Software
             User.DescriptorType = comboBoxAuthorDescriptorType.Text;
 
 
-            _CALBEZA_System System = new _CALBEZA_System(0);
+            _CALBEZA_System system = new _CALBEZA_System(0);
             // Without SetupInfo, the server stays as the constructor set it.
             if (SetupInfo != null)
             {
-                System.Server = SetupInfo.SystemServer;
+                system.Server = SetupInfo.SystemServer;
             }
             if (Editing)
             {
-                if (System.UpdateUser(User) != _CALBEZA.Result.OK)
+                if (system.UpdateUser(User) != _CALBEZA.Result.OK)
                 {
-                    MessageBox.Show("Error updating record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("Error updating record! " + system.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     // Returning keeps the dialog open with the entries intact for another try.
                     return;
                 }
             }
             else
             {
-                if (System.InsertUser(User) != _CALBEZA.Result.OK)
+                if (system.InsertUser(User) != _CALBEZA.Result.OK)
                 {
-                    MessageBox.Show("Error inserting record! " + System.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("Error inserting record! " + system.LastErrorStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
             }

@@ -170,8 +170,7 @@ namespace _CALBEZA_Software
         if (MainOutputStream != null)
           return MainOutputStream.TotalTime;
 
-        TimeSpan t = new TimeSpan();
-        return t;
+        return new TimeSpan();
       }
     }
 

@@ -196,8 +196,7 @@ namespace _CALBEZA_Software
       get
       {
         long seconds = LengthSecs;
-        string Value = string.Format("{0:000}:{1:00}", (seconds / 60), (seconds % 60));
-        return Value;
+        return string.Format("{0:000}:{1:00}", (seconds / 60), (seconds % 60));
       }
     }
 

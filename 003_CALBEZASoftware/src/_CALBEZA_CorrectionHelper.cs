@@ -17,8 +17,7 @@ namespace _CALBEZA_Software {
         public String DoSubstitutions(String originalText, String substitutionPathname) {
             var pathList = new List<String>();
             pathList.Add(substitutionPathname);
-            String s = this.DoSubstitutions(originalText, pathList);
-            return s;
+            return this.DoSubstitutions(originalText, pathList);
         } // end DoSubstitutions
 
         public String DoSubstitutions(String originalText, List<String> substitutionsPathnameList) {
@@ -50,7 +49,7 @@ namespace _CALBEZA_Software {
                             var parts = lineStr.Split(new char[] { ',' });
                             if (parts.Length >= 3) {
                                 list.Add(new CorrectionSubstitution(parts[0], parts[1],
-                                    (((parts[2].Length > 0) && ((parts[2][0] == 'T') || (parts[2][0] == 't'))) ? true : false)));
+                                    ((parts[2].Length > 0) && ((parts[2][0] == 'T') || (parts[2][0] == 't')))));
                             } else if (parts.Length == 2) {
                                 list.Add(new CorrectionSubstitution(parts[0], parts[1]));
                             }
@@ -72,8 +71,7 @@ namespace _CALBEZA_Software {
 
             // Widest name first to avoid name substitutions conflicting with name-part substitutions
             list.Sort((CorrectionSubstitution cs1, CorrectionSubstitution cs2) => {
-                var ans = ((cs2.OldStr.Length).CompareTo(cs1.OldStr.Length));
-                return ans;
+                return ((cs2.OldStr.Length).CompareTo(cs1.OldStr.Length));
             });
 
             // carry out substitutions
@@ -82,8 +80,7 @@ namespace _CALBEZA_Software {
                 try {
                     s = Regex.Replace(s, list[i].OldStr, (Match match) => {
                         this._SubstitutionCount += 1;
-                        var ans = match.Result(list[i].NewStr);
-                        return ans;
+                        return match.Result(list[i].NewStr);
                     }, (list[i].CaseMatters? RegexOptions.None : RegexOptions.IgnoreCase));
                 } catch (ArgumentException x) { // not a valid pattern: skipped
                     this.LastStatus = -10;

@@ -36,8 +36,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                string number = JobGroup + "-" + JobSection + "-" + JobId;
-                return number;
+                return JobGroup + "-" + JobSection + "-" + JobId;
             }
         }
 
@@ -237,8 +236,7 @@ namespace _CALBEZA_Software
 
         public int Write(bool PreserveWhitespace = true)
         {
-            int result = Write(_Pathname, PreserveWhitespace);
-            return (result);
+            return (Write(_Pathname, PreserveWhitespace));
         }
 
         public int Write(string pathname, bool PreserveWhiteSpace = true)

@@ -137,8 +137,7 @@ namespace _CALBEZA_Software
 		public Result ReadXml(string pathname)
 		{
 			Pathname = pathname;
-			Result result = ReadXml();
-			return result;
+			return ReadXml();
 		}
 
 		/// <summary>

@@ -20,9 +20,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._Pathname;
-
-                return retv;
+                return this._Pathname;
             }
             set
             {

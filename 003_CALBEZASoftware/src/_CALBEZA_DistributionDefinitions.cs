@@ -45,8 +45,7 @@ namespace _CALBEZA_Software
             LastErrorStr = "OK";
             Pathname = pathname;
 
-            Result result = ReadXml();
-            return result;
+            return ReadXml();
         }
         //
         // GetListOfDefinitions - Get all deployment definitions
@@ -764,8 +763,7 @@ namespace _CALBEZA_Software
         //
         private XmlNode GetAppNode(XmlDocument doc, string nodeName)
         {
-            XmlNode node = doc.DocumentElement.SelectSingleNode("/" + RootNodeName + "/" + AppNodeName + "/" + nodeName);
-            return node;
+            return doc.DocumentElement.SelectSingleNode("/" + RootNodeName + "/" + AppNodeName + "/" + nodeName);
         }
         //
         // Read the named string node. Use a default value on any error

@@ -23,9 +23,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._Pathname;
-
-                return retv;
+                return this._Pathname;
             }
             set
             {
@@ -57,8 +55,7 @@ namespace _CALBEZA_Software
             {
                 try
                 {
-                    var retv = DateTime.ParseExact(this.RecStartTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-                    return retv;
+                    return DateTime.ParseExact(this.RecStartTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -77,8 +74,7 @@ namespace _CALBEZA_Software
             {
                 try
                 {
-                    var retv = DateTime.ParseExact(this.RecStopTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-                    return retv;
+                    return DateTime.ParseExact(this.RecStopTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {
@@ -96,9 +92,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._KeywordValues;
-
-                return retv;
+                return this._KeywordValues;
             }
         }
         string[] _KeywordNames = { "", "", "", "", "" };
@@ -106,9 +100,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._KeywordNames;
-
-                return retv;
+                return this._KeywordNames;
             }
         }
         int _FileLength = 0;
@@ -116,9 +108,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._FileLength;
-
-                return retv;
+                return this._FileLength;
             }
         }
         double _LengthSecs = 0;
@@ -126,9 +116,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._LengthSecs;
-
-                return retv;
+                return this._LengthSecs;
             }
         }
         public string LengthStr { get; private set; }
@@ -138,9 +126,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._Id;
-
-                return retv;
+                return this._Id;
             }
             set
             {
@@ -152,9 +138,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                var retv = this._WorkType;
-
-                return retv;
+                return this._WorkType;
             }
             set
             {

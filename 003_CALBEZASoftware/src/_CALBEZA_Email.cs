@@ -17,8 +17,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                string msg = _LastResultStr;
-                return (msg);
+                return (_LastResultStr);
             }
         }
 
@@ -39,8 +38,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                string file = _FileToAttach;
-                return file;
+                return _FileToAttach;
             }
             set
             {

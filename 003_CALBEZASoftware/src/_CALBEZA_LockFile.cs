@@ -15,8 +15,7 @@ namespace _CALBEZA_Software
 
         public long Create(string pathname, string msg = "")
         {
-            DateTime dt = DateTime.Now;
-            long id = dt.Ticks;
+            long id = DateTime.Now.Ticks;
             // Two locks within the clock's resolution get the next free id.
             while (_Locks.ContainsKey(id))
                 id++;

@@ -431,8 +431,7 @@ namespace _CALBEZA_Software
 		// Write or update the XML file.
 		public int Write()
 		{
-			int ret = Write(_Pathname);
-			return ret;
+			return Write(_Pathname);
 		}
 
 		/////////////////////////////////////////////////////////////////////

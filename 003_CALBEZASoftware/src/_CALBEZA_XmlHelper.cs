@@ -62,8 +62,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                string str = node.Attributes[attribName].InnerText;
-                return (str);
+                return (node.Attributes[attribName].InnerText);
             }
             catch (Exception)
             {
@@ -137,8 +136,7 @@ namespace _CALBEZA_Software
 
         public XmlNode GetAppNode(XmlDocument doc, string nodeName)
         {
-            XmlNode appNode = doc.DocumentElement.SelectSingleNode("/" + this.RootNodeName + "/" + this.AppNodeName + "/" + nodeName);
-            return (appNode);
+            return (doc.DocumentElement.SelectSingleNode("/" + this.RootNodeName + "/" + this.AppNodeName + "/" + nodeName));
         }
 
         public string GetStringNode(XmlNode node, string elementName, string def)
@@ -161,8 +159,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                int Value = Convert.ToInt32(node.SelectSingleNode(elementName).InnerText);
-                return (Value);
+                return (Convert.ToInt32(node.SelectSingleNode(elementName).InnerText));
             }
             catch (Exception)
             {
@@ -174,8 +171,7 @@ namespace _CALBEZA_Software
         {
             try
             {
-                double Value = Convert.ToDouble(node.SelectSingleNode(elementName).InnerText);
-                return (Value);
+                return (Convert.ToDouble(node.SelectSingleNode(elementName).InnerText));
             }
             catch (Exception)
             {

@@ -72,9 +72,7 @@ namespace _CALBEZA_Software
 
         public string MappedFieldNameFor(string thirdPartyIdentifier)
         {
-            string mappedFieldName;
-
-            if (!this.MappedFieldName.Contains(":") && !this.MappedFieldName.Contains("|")) //*** Soley for backwards compatability ***
+            if (!this.MappedFieldName.Contains(":") && !this.MappedFieldName.Contains("|")) //*** Solely for backwards compatibility ***
             {
                 return (this.MappedFieldName);
             }
@@ -87,15 +85,12 @@ namespace _CALBEZA_Software
                 {
                     if (fields[0].Trim().Equals(thirdPartyIdentifier))
                     {
-                        mappedFieldName = fields[1].Trim();
-                        return (mappedFieldName);
+                        return (fields[1].Trim());
                     }
                 }
             }
 
-            mappedFieldName = "";
-
-            return (mappedFieldName);
+            return ("");
         }
 
 

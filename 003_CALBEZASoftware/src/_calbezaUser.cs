@@ -131,36 +131,36 @@ namespace _CALBEZA_Software
 
         public string FullName(bool includeSalutation = false)
         {
-            string FileName = "";
+            string fullName = "";
 
             if (this.FirstName.Length > 0 && this.LastName.Length > 0) //*** Have first and last name?
             {
                 if (this.Salutation.Length > 0 && includeSalutation)
                 {
-                    FileName = string.Format("{0} {1} {2}", this.Salutation, this.FirstName, this.LastName);
+                    fullName = string.Format("{0} {1} {2}", this.Salutation, this.FirstName, this.LastName);
                 }
                 else
                 {
-                    FileName = string.Format("{0} {1}", this.FirstName, this.LastName);
+                    fullName = string.Format("{0} {1}", this.FirstName, this.LastName);
                 }
             }
             else if (this.LastName.Length > 0) //*** Have last name, but not first?
             {
                 if (this.Salutation.Length > 0 && includeSalutation)
                 {
-                    FileName = string.Format("{0} {1}", this.Salutation, this.LastName);
+                    fullName = string.Format("{0} {1}", this.Salutation, this.LastName);
                 }
                 else
                 {
-                    FileName = string.Format("{0}", this.LastName);
+                    fullName = string.Format("{0}", this.LastName);
                 }
             }
             else if (this.FirstName.Length > 0) //*** Have first name, but not last?
             {
-                FileName = this.FirstName;
+                fullName = this.FirstName;
             }
 
-            return (FileName);
+            return (fullName);
         }
 
     }
