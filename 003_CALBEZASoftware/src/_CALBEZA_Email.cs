@@ -49,8 +49,7 @@ namespace _CALBEZA_Software
         {
             get
             {
-                List<string> file = _FilesToAttachList;
-                return file;
+                return _FilesToAttachList;
             }
             set
             {

@@ -96,7 +96,7 @@ namespace _CALBEZA_Software
 		public int     PriorityHigh    { get { return User.PriorityHigh; } }
 		public bool    Valid { get; private set; }      // set once Initialize() succeeds
 		public string  Name
-			{ get { return User.FullName(false); } }  // "last, first"  or blank if no name in object
+			{ get { return User.FullName(false); } }  // "first last"  or blank if no name in object
 
 		public _CALBEZA_DescriptorTypes  DescriptorType
 		  {
