@@ -314,8 +314,7 @@ namespace _CALBEZA_Software
       if (MainOutputStream == null)
         return;
 
-      long tmp = (long)(seconds * MainOutputStream.WaveFormat.AverageBytesPerSecond);
-      SetPosition(tmp);
+      SetPosition((long)(seconds * MainOutputStream.WaveFormat.AverageBytesPerSecond));
     }
 
     public void SetPosition(TimeSpan time)
@@ -328,8 +327,7 @@ namespace _CALBEZA_Software
       if (MainOutputStream == null)
         return;
 
-      long tmp = MainOutputStream.Position + (long)(offsetSecs * MainOutputStream.WaveFormat.AverageBytesPerSecond);
-      SetPosition(tmp);
+      SetPosition(MainOutputStream.Position + (long)(offsetSecs * MainOutputStream.WaveFormat.AverageBytesPerSecond));
     }
 
     public void SeekToStart()
@@ -342,8 +340,7 @@ namespace _CALBEZA_Software
       if (MainOutputStream == null)
         return;
 
-      long tmp = (long)(MainOutputStream.Length - (offsetSecs * MainOutputStream.WaveFormat.AverageBytesPerSecond));
-      SetPosition(tmp);
+      SetPosition((long)(MainOutputStream.Length - (offsetSecs * MainOutputStream.WaveFormat.AverageBytesPerSecond)));
     }
  
     public void Pause()

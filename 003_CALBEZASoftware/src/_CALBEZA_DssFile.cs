@@ -367,8 +367,8 @@ namespace _CALBEZA_Software
 
             if (this.Type == DssType.Philips)
             {
-                byte[] tmpName = new byte[30]; ;
-                byte[] tmpValue = new byte[30]; ;
+                byte[] tmpName = new byte[30];
+                byte[] tmpValue = new byte[30];
 
                 try
                 {

@@ -53,18 +53,18 @@ namespace _CALBEZA_Software
         {
             get
             {
-                List<string> L = new List<string> ();
+                List<string> list = new List<string> ();
 
                 if (this.AllowedValues.Length > 0)
                 {
                     string[] values = this.AllowedValues.Split(',');
                     foreach (string value in values)
                     {
-                        L.Add(value.Trim());
+                        list.Add(value.Trim());
                     }
                 }
 
-                return (L);
+                return (list);
             }
         }
 

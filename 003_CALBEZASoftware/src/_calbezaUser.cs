@@ -114,19 +114,19 @@ namespace _CALBEZA_Software
 
         public List<int> GetMetadataIdList()
         {
-            List<int> L = new List<int>();
-            string[] IDs = this.MetadataList.Split(',');
-            foreach (string s in IDs)
+            List<int> ids = new List<int>();
+            string[] idStrs = this.MetadataList.Split(',');
+            foreach (string s in idStrs)
             {
                 try
                 {
-                    L.Add(Convert.ToInt32(s.Trim()));
+                    ids.Add(Convert.ToInt32(s.Trim()));
                 }
                 catch (Exception)
                 {
                 }
             }
-            return L;
+            return ids;
         }
 
         public string FullName(bool includeSalutation = false)
