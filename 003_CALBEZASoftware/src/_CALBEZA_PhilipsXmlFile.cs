@@ -536,10 +536,10 @@ namespace _CALBEZA_Software
 		}
 
 		/////////////////////////////////////////////////////////////////////
-		private void AddProperty(XmlDocument doc, XmlElement dataSet, string identifier, string value)
+		private void AddProperty(XmlDocument doc, XmlElement parent, string identifier, string value)
 		{
 			XmlElement properties = doc.CreateElement(string.Empty, "DictationProperties", string.Empty);
-			dataSet.AppendChild(properties);
+			parent.AppendChild(properties);
 			XmlElement identifierElement = doc.CreateElement(string.Empty, "PropertyIdentifier", string.Empty);
 			XmlText identifierText = doc.CreateTextNode(identifier);
 			identifierElement.AppendChild(identifierText);
